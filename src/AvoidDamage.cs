@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no members.
+/// </summary>
+public class AvoidDamage : MonoBehaviour
+{
+
+}

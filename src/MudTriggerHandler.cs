@@ -1,0 +1,12 @@
+using SBS.Math;
+using UnityEngine;
+
+
+
+/// <summary>
+/// Empty component with no members.
+/// </summary>
+public class MudTriggerHandler : MonoBehaviour 
+{
+	
+}
