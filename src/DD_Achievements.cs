@@ -22,6 +22,7 @@ public class DD_Achievements : MonoBehaviour
 	
 	public enum AchievementType
 	{
+		NONE = 0,
 		TRAP_ACTIVATION = 1,
 		NEVER_COME_UNDER_TRAP,
 		COLLISIONS_WITH_TURBO,

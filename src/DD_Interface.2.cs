@@ -238,7 +238,7 @@ public partial class DD_Interface : FiniteStateMachine {
 				HideCarUnlockedPopup();
 			break;
 			case "btGoSee":
-				if(unlockPopupType == UnlockPopupType.CarUnlock_p1) {
+				if(unlockPopupType == UnlockPopupType.CarUnlocked) {
 					HideCarUnlockedPopup();
 					LoadGarage();
 				} else if(unlockPopupType == UnlockPopupType.WonderingModeUnloked) {

@@ -279,7 +279,7 @@ public partial class DD_Interface : FiniteStateMachine
             {
                 ShowWonderingModeUnlokedPopup();
             }
-            else if (unlockPopupType == UnlockPopupType.RedCarUnlocked)
+            else if (unlockPopupType == UnlockPopupType.CarUnlocked)
             {
                 ShowPopupCarUnlocked();
             }
@@ -576,10 +576,10 @@ public partial class DD_Interface : FiniteStateMachine
 
         Dictionary<DD_Achievements.AchievementType, DD_Achievements.AchievementInfo> infos = achievementsManager.GetLevelAchievements(l);
 
-        // Achievement types are scanned in enum order from OPPONENTS_DESTRUCTION to CHASE_YELLOW.
+        // Achievement types are scanned in enum order from TRAP_ACTIVATION to ENERGY_MIN.
         // The first one the level defines is returned, and NONE when it defines none in that
         // range.
-        for (int i = (int)DD_Achievements.AchievementType.OPPONENTS_DESTRUCTION; i <= (int)DD_Achievements.AchievementType.CHASE_YELLOW; i++)
+        for (int i = (int)DD_Achievements.AchievementType.TRAP_ACTIVATION; i <= (int)DD_Achievements.AchievementType.ENERGY_MIN; i++)
         {
             if (infos.ContainsKey((DD_Achievements.AchievementType)i))
             {

@@ -253,7 +253,7 @@ public class DD_SoundsManager : MonoBehaviour {
             switch (soundType)
             {
                 case GeneralGameSounds.HurryUp:
-                    if (gameManager.GameOverType != DD_GameOverManager.GameOverType.None)
+                    if (gameManager.GameOverType != DD_GameManager.GameOverTypes.None)
                     {
                         source.clip = null;
                     }

@@ -1,11 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using SBS;
-using SBS.Core;
-using SBS.Utils;
-using SBS.Math;
-using SBS.Game;
+using DALTETEC;
+using DALTETEC.Core;
+using DALTETEC.Utils;
+using DALTETEC.Math;
+using DALTETEC.Game;
 
 
 public class OpponentManager : MonoBehaviour
@@ -280,12 +280,12 @@ public class OpponentManager : MonoBehaviour
 		
 		//go to autopilot, ai
 		DD_VehicleAi ai = car.GetComponentInChildren<DD_VehicleAi>();
-		ai.initialState = onRamp ? DD_VehicleAi.States.STATE_STARTIDLE : DD_VehicleAi.States.STATE_RACEIDLE;		
+		ai.initialState = onRamp ? DD_VehicleAi.States.StartRamp : DD_VehicleAi.States.RunAway;		
 		
 		StartWallTriggerHandler wallHandler = car.GetComponentInChildren<StartWallTriggerHandler>();
 		wallHandler.OnRamp = onRamp;
 		
-		// Ramp cars start idle on the ramp and receive OnStartRace right away. They join
+		// Ramp cars start driving down the ramp and receive OnStartRace right away. They join
 		// opponentList only through OpponentReachedArena, so they do not count toward maxOpponents
 		// until then.
 		car.BroadcastMessage("OnLevelStarted");

@@ -208,7 +208,7 @@ public class VehicleController : MonoBehaviour {
 		if (!isOpponent) {
 			// Active IA
 			SetAIEnabled(true);
-			aiRace.State = DD_VehicleAi.States.TrapCamera;
+			aiRace.State = (int)DD_VehicleAi.States.RunAwayFromTrap;
 		}
 	}
 	
