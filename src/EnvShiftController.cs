@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class EnvShiftController : MonoBehaviour
 {
-	protected SBS.Racing.IVehiclePhysics physics;
+	protected DALTETEC.Racing.IVehiclePhysics physics;
 	protected Material[] materials;
 	protected float angle;
 	protected Shader shader;

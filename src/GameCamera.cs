@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using DALTETEC.Core;
+using DALTETEC.Math;
 using DALTETEC.Core.FSM;
 
 using FSM;

@@ -1,4 +1,4 @@
-using SBS.Math;
+using DALTETEC.Math;
 using UnityEngine;
 
 

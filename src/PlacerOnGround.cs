@@ -1,4 +1,4 @@
-using SBS.Math;
+using DALTETEC.Math;
 using UnityEngine;
 
 
@@ -58,12 +58,12 @@ public class PlacerOnGround : MonoBehaviour
 			return;
 		}
 
-		SBSVector3 avgPos = new SBSVector3();
+		DALTETECVector3 avgPos = new DALTETECVector3();
 		// The normal sum starts at up, so it is biased upward before normalising.
 		Vector3 avgNormal = Vector3.up;
 
 		
-		SBS.Racing.ContactData contactData;
+		DALTETEC.Racing.ContactData contactData;
 		int wheelsCount = 0;
 		
 		for(int i=0; i<4; i++)

@@ -1,6 +1,6 @@
-using SBS.Core;
-using SBS.Racing;
-using SBS.Math;
+using DALTETEC.Core;
+using DALTETEC.Racing;
+using DALTETEC.Math;
 using UnityEngine;
 
 

@@ -1,4 +1,4 @@
-using SBS.Math;
+using DALTETEC.Math;
 using UnityEngine;
 
 
@@ -31,11 +31,11 @@ public class PlayerKeyboardInputs : VehicleInputs
 			float value = Input.GetAxis ( "Horizontal" );
 			if (value >= 0.0f)
 			{
-				return SBSMath.Pow ( value, 0.55f );
+				return DALTETECMath.Pow ( value, 0.55f );
 			}
 			else
 			{
-				return -SBSMath.Pow ( -value, 0.55f ); 	
+				return -DALTETECMath.Pow ( -value, 0.55f ); 	
 			}
 		}
 	}

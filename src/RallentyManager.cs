@@ -1,5 +1,5 @@
 using UnityEngine;
-using SBS.Math;
+using DALTETEC.Math;
 
 /// <summary>
 /// Smoothly changes the master time multiplier and scales the physics step to match, so physics
@@ -57,7 +57,7 @@ public class RallentyManager : MonoBehaviour
 	{
 		// An interpolation time of zero (or the default -1 from RallentyData) applies the target
 		// immediately without a ramp.
-		if (_rallentyIntT < SBSMath.Epsilon)
+		if (_rallentyIntT < DALTETECMath.Epsilon)
 		{
 			// if deceleration is too small, exit
 			TimeManager.Instance.MasterSource.TimeMultiplier = _rallentyTo;

@@ -1,7 +1,7 @@
 using UnityEngine;
-using SBS.Core;
-using SBS.Racing;
-using SBS.Math;
+using DALTETEC.Core;
+using DALTETEC.Racing;
+using DALTETEC.Math;
 
 /// <summary>
 /// Класс для обработки Turbo буста.
