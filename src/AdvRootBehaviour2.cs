@@ -11,4 +11,12 @@ public class AdvRootBehaviour2 : MonoBehaviour
 	{
 		DontDestroyOnLoad(gameObject);
 	}
+
+	/// <summary>
+	/// Sent by DD_Interface just before a level loads: takes the root out of the level root so it survives the load.
+	/// </summary>
+	void OnLoadNewLevel()
+	{
+		transform.parent = null;
+	}
 }

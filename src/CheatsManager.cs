@@ -4,6 +4,10 @@ public class CheatsManager : MonoBehaviour {
 	
 	protected DD_GameManager gameManager;
 	
+	void Update() {
+		HandleCheats();
+	}
+	
 	/// <summary>
 	/// Developer hotkeys; each lookup runs on key press and expects the tagged objects to exist.
 	/// </summary>

@@ -565,6 +565,7 @@ public class DD_SoundsManager : MonoBehaviour {
 		float now = TimeManager.Instance.MasterSource.TotalTime;
 		RandomCroud(now);		
 		LastSecondsToPlay();
+		JingleFinished();
 	}
 	
 	private void LastSecondsToPlay()
