@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine's Color: an RGBA colour of floats in [0, 1].
+namespace UnityEngine
+{
+	/// <summary>An RGBA colour.</summary>
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+
+		public override string ToString()
+		{
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
+	}
+}
