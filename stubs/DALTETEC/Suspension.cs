@@ -1,0 +1,14 @@
+// Stand-in for the studio framework's Suspension: one wheel's spring.
+/// <summary>
+/// One wheel's suspension.
+/// </summary>
+public class Suspension
+{
+	/// <summary>Spring stiffness (newtons per metre).</summary>
+	public float SpringCoeff { get; set; }
+
+	public Suspension(float springCoeff)
+	{
+		SpringCoeff = springCoeff;
+	}
+}
