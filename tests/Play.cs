@@ -11,10 +11,25 @@ namespace Derby.Tests
 	{
 		public static Host Start(params string[] commands)
 		{
+			return StartWith("", commands);
+		}
+
+		/// <summary>Starts the host on a progress file that already holds these saved values.</summary>
+		public static Host StartWith(string saved, params string[] commands)
+		{
 			string prefs = Path.Combine(Path.GetTempPath(), "derby-test-" + System.Guid.NewGuid().ToString("N") + ".prefs");
+			File.WriteAllText(prefs, saved.Replace(' ', '\n'));
 			Host host = new Host(prefs);
 			Run(host, commands);
 			return host;
+		}
+
+		/// <summary>What the `screen` command prints now: the visible stage.</summary>
+		public static string Screen(Host host)
+		{
+			int from = host.Output.Count;
+			Run(host, "screen");
+			return string.Join("\n", host.Output.GetRange(from, host.Output.Count - from));
 		}
 
 		/// <summary>Runs the lines; a line the host does not know, or an error the game logs, fails the test.</summary>

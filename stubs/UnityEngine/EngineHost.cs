@@ -95,6 +95,9 @@ namespace UnityEngine
 			Application.loadedLevelName = null;
 			Time.Reset();
 			Input.Clear();
+			Logged = null;
+			SoundStarted = null;
+			External = null;
 		}
 
 		/// <summary>Names a scene; build creates its objects with new GameObject / AddComponent and sets their fields.</summary>
