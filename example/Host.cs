@@ -110,7 +110,7 @@ namespace DerbyHost
 					Trigger(a[1], a[2], a[3]);
 					return true;
 				case "inspect":
-					Inspect(a[1]);
+					Inspect(string.Join(" ", a, 1, a.Length - 1));
 					return true;
 			}
 			Print("unknown command: " + line);
@@ -286,7 +286,7 @@ namespace DerbyHost
 			if (tf != null)
 				sb.Append(" \"").Append(tf.text).Append('"');
 			else if (mc != null)
-				sb.Append(" [").Append(mc.currentLabel ?? mc.currentFrame.ToString()).Append(']');
+				sb.Append(" [").Append((mc.currentLabel.Length > 0 ? mc.currentLabel : mc.currentFrame.ToString())).Append(']');
 			sb.Append('\n');
 			DisplayObjectContainer c = d as DisplayObjectContainer;
 			if (c != null && tf == null)

@@ -37,11 +37,11 @@ namespace pumpkin.swf
 		}
 
 		/// <summary>
-		/// The label last gone to; null after going to a frame number.
+		/// The label last gone to; empty before any and after going to a frame number (callers compare it unchecked).
 		/// </summary>
 		public string currentLabel
 		{
-			get { return label; }
+			get { return label ?? string.Empty; }
 		}
 
 		public int totalFrames
