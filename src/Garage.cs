@@ -715,20 +715,20 @@ public class Garage : FiniteStateMachine
 
 		started = true;
 		
-		// On a later visit the showroom opens on the selected car, or once on the car just
-		// unlocked.
-		if (initialized)
+		// Every visit opens the showroom on the selected car, or once on the car just unlocked.
+		if (!initialized)
 		{
-			showroomVehicleId = currentVehicleId;
-			if (lastUnlockedCar >= 0)
-			{
-				showroomVehicleId = lastUnlockedCar;
-				lastUnlockedCar = -1;
-			}
-			
-			fsmObject.State = (int)States.INIT;
-
+			Init();
+			initialized = true;
 		}
+		showroomVehicleId = currentVehicleId;
+		if (lastUnlockedCar >= 0)
+		{
+			showroomVehicleId = lastUnlockedCar;
+			lastUnlockedCar = -1;
+		}
+		
+		fsmObject.State = (int)States.INIT;
 	}
 	
 	public void UnlockVehicle(int id)
