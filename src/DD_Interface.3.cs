@@ -449,7 +449,7 @@ public partial class DD_Interface : FiniteStateMachine
 		else
 		{
 			// Locked cars ghost Continue, which also blocks the Space shortcut in OnGarageExec,
-			// since that checks the button's visibility.
+			// since that checks whether the button takes the mouse.
 			GhostButton(btContinue);
 		}
 		
@@ -526,7 +526,7 @@ public partial class DD_Interface : FiniteStateMachine
 	{
 		UpdateFade();
 
-		if(Input.GetKeyDown(KeyCode.Space) && btContinue.visible)
+		if(Input.GetKeyDown(KeyCode.Space) && btContinue.mouseEnabled)
 		{
 			// Space leads to the final reward page after the last reward and to arena choice
 			// otherwise.
