@@ -21,6 +21,8 @@ namespace DerbyHost
 					break;
 				host.Run(line);
 			}
+			// The engine writes the saved settings when the player quits, as Unity does.
+			UnityEngine.PlayerPrefs.Save();
 			return 0;
 		}
 	}
