@@ -1,4 +1,5 @@
 using DerbyHost;
+using UnityEngine;
 using Xunit;
 
 namespace Derby.Tests
@@ -22,6 +23,30 @@ namespace Derby.Tests
 			string screen = Play.Screen(Play.StartWith("cl=1", "wait 1"));
 			Assert.Contains("btContinueSP", screen);
 			Assert.DoesNotContain("btFreeMode", screen);
+		}
+
+		[Fact]
+		public void SoundButtonSilencesSoundAndMusicUntilClickedAgainAndHelpPageOpensAndCloses()
+		{
+			Host host = Play.Start("wait 1", "click btSoundOn");
+			Assert.False(SoundsManager.Instance.SoundsActive);
+			Assert.False(SoundsManager.Instance.MusicActive);
+			string screen = Play.Screen(host);
+			Assert.Contains("btSoundOff", screen);
+			Assert.DoesNotContain("btSoundOn", screen);
+
+			int from = host.Output.Count;
+			Play.Run(host, "click btHelp");
+			screen = Play.Screen(host);
+			Assert.DoesNotContain(host.Output.GetRange(from, host.Output.Count - from), l => l.StartsWith("sound:"));
+			Assert.Contains("tfHelp2 \"X: handbrake\"", screen);
+			Play.Run(host, "click btBack");
+			Assert.DoesNotContain("tfHelp2", Play.Screen(host));
+
+			from = host.Output.Count;
+			Play.Run(host, "click btSoundOff");
+			Assert.True(SoundsManager.Instance.SoundsActive && SoundsManager.Instance.MusicActive);
+			Assert.Contains("sound: menu_music", host.Output.GetRange(from, host.Output.Count - from));
 		}
 	}
 }
