@@ -181,7 +181,11 @@ namespace DerbyHost
 			EngineHost.Frame();
 		}
 
-		/// <summary>A contact between two bodies, each told of the other, A driving into B at the given speed.</summary>
+		/// <summary>
+		/// A contact between two bodies, each told of the other, A driving into B at the given speed: A's body moves
+		/// towards B at that speed for a frame before the contact (B keeps its own velocity), and each side's relative
+		/// velocity is its own minus the other's.
+		/// </summary>
 		protected void Collide(string pathA, string pathB, float speed)
 		{
 			GameObject a = Need(pathA), b = Need(pathB);
@@ -189,9 +193,15 @@ namespace DerbyHost
 				return;
 			Vector3 dir = b.transform.position - a.transform.position;
 			dir = dir.sqrMagnitude > 0f ? dir.normalized : a.transform.forward;
+			if (a.rigidbody != null)
+			{
+				a.rigidbody.velocity = dir * speed;
+				EngineHost.Frame();
+			}
+			Vector3 relative = (a.rigidbody != null ? a.rigidbody.velocity : Vector3.zero) - (b.rigidbody != null ? b.rigidbody.velocity : Vector3.zero);
 			Vector3 point = (a.transform.position + b.transform.position) * 0.5f;
-			a.SendMessage("OnCollisionEnter", Contact(a, b, dir * speed, point, -dir), SendMessageOptions.DontRequireReceiver);
-			b.SendMessage("OnCollisionEnter", Contact(b, a, -dir * speed, point, dir), SendMessageOptions.DontRequireReceiver);
+			a.SendMessage("OnCollisionEnter", Contact(a, b, relative, point, -dir), SendMessageOptions.DontRequireReceiver);
+			b.SendMessage("OnCollisionEnter", Contact(b, a, -relative, point, dir), SendMessageOptions.DontRequireReceiver);
 			EngineHost.Frame();
 		}
 

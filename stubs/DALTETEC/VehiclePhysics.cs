@@ -10,6 +10,8 @@ using DALTETEC.Racing;
 /// VehicleInputs on its object, taken by RefreshInputs) into Engine.Throttle, Steering and Handbrake.
 /// Speed, velocity and direction come from the Rigidbody and the Transform. The wheels are the
 /// transforms handed to SetWheelGraphics; a wheel near the ground touches it at y = 0 with the normal up.
+/// The car's graphics (the body's siblings under the car's root, e.g. veh_chassis with its damaged parts)
+/// follow the body as they stood to it when the car was made.
 /// </summary>
 public class VehiclePhysics : MonoBehaviour, IVehiclePhysics
 {
@@ -33,9 +35,25 @@ public class VehiclePhysics : MonoBehaviour, IVehiclePhysics
 	protected float grip = 1.0f;
 	protected float engineNitroPower;
 	protected float defaultAngularDrag;
+	protected List<Transform> graphics = new List<Transform>();
+	protected List<Vector3> graphicsPositions = new List<Vector3>();
+	protected List<Quaternion> graphicsRotations = new List<Quaternion>();
 
 	void Awake()
 	{
+		if (null != transform.parent)
+		{
+			for (int i = 0; i < transform.parent.childCount; i++)
+			{
+				Transform sibling = transform.parent.GetChild(i);
+				if (sibling != transform)
+				{
+					graphics.Add(sibling);
+					graphicsPositions.Add(transform.InverseTransformPoint(sibling.position));
+					graphicsRotations.Add(Quaternion.Inverse(transform.rotation) * sibling.rotation);
+				}
+			}
+		}
 		engine = new DALTETEC.Racing.Engine();
 		gearBox = new Gearbox();
 		// Front, rear and all-wheel drive, as TurboBoost indexes them by Traction.
@@ -216,10 +234,26 @@ public class VehiclePhysics : MonoBehaviour, IVehiclePhysics
 	}
 
 	/// <summary>
-	/// The wheel graphics are the wheels themselves here: nothing to place.
+	/// Moves the car's graphics to the body now (the wheel graphics are the wheels themselves here).
 	/// </summary>
 	public void ForceUpdateGraphics()
 	{
+		for (int i = 0; i < graphics.Count; i++)
+		{
+			if (null != graphics[i] && graphics[i].parent == transform.parent)
+			{
+				graphics[i].position = transform.TransformPoint(graphicsPositions[i]);
+				graphics[i].rotation = transform.rotation * graphicsRotations[i];
+			}
+		}
+	}
+
+	/// <summary>
+	/// The graphics follow the body each frame, wherever it was moved.
+	/// </summary>
+	void LateUpdate()
+	{
+		ForceUpdateGraphics();
 	}
 
 	/// <summary>
