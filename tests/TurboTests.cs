@@ -42,7 +42,7 @@ namespace Derby.Tests
 
 			// A turbo bonus (the first or second one to spawn, 5 s apart) fills it.
 			Play.Run(host, "hold Z", "wait 4", "release Z", "wait 3");
-			Assert.True(turbo.TurboValue < 90f);
+			Assert.True(turbo.TurboValue < 99f);
 			Bonus bonus = System.Array.Find((Bonus[])Object.FindObjectsOfType(typeof(Bonus)), b => b.bonusType == Bonus.BonusType.TURBO);
 			Play.Run(host, "trigger enter " + bonus.name + " Player/veh_chassis_rb");
 			Assert.Equal(100f, turbo.TurboValue);

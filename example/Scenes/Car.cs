@@ -39,10 +39,7 @@ namespace DerbyHost
 			ai.limitSpeed = 70f;
 			VehicleController controller = body.AddComponent<VehicleController>();
 			body.AddComponent<Health>();
-			TurboBoost turbo = body.AddComponent<TurboBoost>();
-			// A full tank lasts 4 s of Z; an empty one refills in 10 s.
-			turbo.consumeCoeff = 25f;
-			turbo.reloadCoeff = 10f;
+			body.AddComponent<TurboBoost>();
 			body.AddComponent<TrapDamageController>();
 			VehicleCollisionHandler collisions = body.AddComponent<VehicleCollisionHandler>();
 			collisions.smokeSrc = ParticlesPrefab("fx_collision_smoke", 20f).GetComponent<ParticleSystem>();
