@@ -423,7 +423,7 @@ public partial class DD_Interface : FiniteStateMachine
             case LangSelectorType.eng:
                 this.mcLangFlags.gotoAndStop((object)"en");
                 this.mcLangFlags.visible = false;
-                Localizations.Instance.currentLanguage = "en";
+                Localizations.Instance.changeLanguage("en");
                 this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible = false;
                 this.mcLangFlags.removeAllEventListeners(MouseEvent.CLICK);
                 this.mcLangFlags.removeAllEventListeners(MouseEvent.MOUSE_ENTER);

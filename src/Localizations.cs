@@ -46,10 +46,22 @@ public class Localizations
 	}
 
 	/// <summary>
-	/// Loads the strings, once; the player's language is the LANG environment variable's first two
-	/// letters ("hu_HU.UTF-8" gives "hu"), and the texts start in it.
+	/// Loads the strings (once); the player's language is the LANG environment variable's first two
+	/// letters ("hu_HU.UTF-8" gives "hu"), read at each call, and the texts start in it.
 	/// </summary>
 	public void initialize()
+	{
+		Load();
+		string lang = Environment.GetEnvironmentVariable("LANG");
+		lang = (lang != null && lang.Length >= 2) ? lang.Substring(0, 2).ToLowerInvariant() : DefaultLanguage;
+		mcLanguage = CheckValidLanguage(lang);
+		currentLanguage = mcLanguage;
+	}
+
+	/// <summary>
+	/// Reads the strings file, the first time only.
+	/// </summary>
+	protected void Load()
 	{
 		if (initialized)
 		{
@@ -69,11 +81,6 @@ public class Localizations
 				Parse(reader);
 			}
 		}
-
-		string lang = Environment.GetEnvironmentVariable("LANG");
-		lang = (lang != null && lang.Length >= 2) ? lang.Substring(0, 2).ToLowerInvariant() : DefaultLanguage;
-		mcLanguage = CheckValidLanguage(lang);
-		currentLanguage = mcLanguage;
 	}
 
 	/// <summary>
@@ -136,7 +143,7 @@ public class Localizations
 	/// </summary>
 	public string GetText(string key)
 	{
-		initialize();
+		Load();
 		string[] row;
 		if (!texts.TryGetValue(key, out row))
 		{
