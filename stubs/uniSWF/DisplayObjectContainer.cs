@@ -99,7 +99,9 @@ namespace pumpkin.display
 
 		/// <summary>
 		/// The lowest child of that name as T (null when it is not a T); a placeholder of art makes (and adds) a child
-		/// of that name when it has none: a TextField when T is TextField, else a blank movie clip.
+		/// of that name when it has none: a TextField when T is TextField, else a blank movie clip. An animation of the
+		/// art (a clip named *Anim, such as a reward page's panels) plays from its first frame on its own, as a Flash
+		/// timeline does.
 		/// </summary>
 		public T getChildByName<T>(string name) where T : DisplayObject
 		{
@@ -122,6 +124,10 @@ namespace pumpkin.display
 			else
 			{
 				made = new MovieClip(null);
+				if (name != null && name.EndsWith("Anim"))
+				{
+					((MovieClip)made).play();
+				}
 			}
 			made.name = name;
 			addChild(made);
