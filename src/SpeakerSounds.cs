@@ -352,19 +352,17 @@ public class SpeakerSounds : MonoBehaviour
 		{
 			case SoundsType.FinalAfterPosJingle:
 				source.clip = finalAfterPosJingle.clip[finalAfterPosJingle.lastIndex];
-				// Postfix ++ yields the old value, which is then assigned back, so lastIndex stays
-				// at its current value.
-				finalAfterPosJingle.lastIndex = (finalAfterPosJingle.lastIndex++)%finalAfterPosJingle.clip.Length;
+				finalAfterPosJingle.lastIndex = (finalAfterPosJingle.lastIndex + 1)%finalAfterPosJingle.clip.Length;
 			break;
 			
 			case SoundsType.FinalAfterTimesUp:
 				source.clip = finalAfterTimesUp.clip[finalAfterTimesUp.lastIndex];
-				finalAfterTimesUp.lastIndex = (finalAfterTimesUp.lastIndex++)%finalAfterTimesUp.clip.Length;
+				finalAfterTimesUp.lastIndex = (finalAfterTimesUp.lastIndex + 1)%finalAfterTimesUp.clip.Length;
 			break;
 			
 			case SoundsType.FinalAfterNegJingle:
 				source.clip = finalAfterNegJingle.clip[finalAfterNegJingle.lastIndex];
-				finalAfterNegJingle.lastIndex = (finalAfterNegJingle.lastIndex++)%finalAfterNegJingle.clip.Length;
+				finalAfterNegJingle.lastIndex = (finalAfterNegJingle.lastIndex + 1)%finalAfterNegJingle.clip.Length;
 			break;
 		}
 		
