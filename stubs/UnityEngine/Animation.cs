@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animation: plays named clips (their states only; nothing moves).
+// Stand-in for the Unity engine's Animation: plays named clips (their states and events only; nothing moves).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -73,6 +73,13 @@ namespace UnityEngine
 		{
 			if (playAutomatically && enabled)
 				Play();
+		}
+
+		/// <summary>Called by the engine every frame: sends the events the playing clips passed.</summary>
+		void Update()
+		{
+			foreach (AnimationState state in States().ToArray())
+				state.SendEvents(gameObject);
 		}
 
 		/// <summary>Plays the default clip, stopping the others; false without one.</summary>

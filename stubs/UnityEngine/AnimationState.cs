@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's AnimationState: the play state of one clip in an Animation; time runs with Time.time.
+// Stand-in for the Unity engine's AnimationState: the play state of one clip in an Animation; time runs with Time.time,
+// and the clip's events are sent as the time passes them.
 namespace UnityEngine
 {
 	/// <summary>One clip's playback: time advances by speed while enabled.</summary>
@@ -8,6 +9,7 @@ namespace UnityEngine
 		float m_Time;		// clip time at m_Stamp
 		float m_Stamp;		// Time.time when m_Time was taken
 		float m_Speed = 1f;
+		float m_Fired;		// clip time up to which the clip's events have been sent
 
 		public readonly AnimationClip clip;
 		public readonly string name;
@@ -47,6 +49,8 @@ namespace UnityEngine
 				Settle();
 				m_Time = Current();
 				m_Stamp = Time.time;
+				if (value && !m_Enabled)
+					m_Fired = m_Time - 1e-5f;
 				m_Enabled = value;
 			}
 		}
@@ -63,6 +67,7 @@ namespace UnityEngine
 			{
 				m_Time = value;
 				m_Stamp = Time.time;
+				m_Fired = value - 1e-5f;
 			}
 		}
 
@@ -83,6 +88,31 @@ namespace UnityEngine
 				m_Stamp = Time.time;
 				m_Speed = value;
 			}
+		}
+
+		/// <summary>
+		/// While playing forwards, sends to go each event of the clip passed since the last call (every turn of a
+		/// looping clip; a one-shot clip up to its end).
+		/// </summary>
+		internal void SendEvents(GameObject go)
+		{
+			if (!m_Enabled || clip.events.Count == 0 || length <= 0f)
+				return;
+			float now = Current();
+			if (wrapMode != WrapMode.Loop)
+				now = Mathf.Min(now, length);
+			for (float turn = (float)System.Math.Floor(m_Fired / length) * length; turn <= now; turn += length)
+			{
+				foreach (AnimationEvent evt in clip.events.ToArray())
+				{
+					float at = turn + evt.time;
+					if (at > m_Fired && at <= now)
+						go.SendMessage(evt.functionName, evt.stringParameter);
+				}
+				if (wrapMode != WrapMode.Loop)
+					break;
+			}
+			m_Fired = Mathf.Max(m_Fired, now);
 		}
 
 		float Current()
