@@ -1,5 +1,5 @@
 // Stand-in for the studio framework's VehiclePhysics: a car's physics. Plain: it holds the state its callers set and
-// read, takes motion from its Rigidbody and Transform, and simulates nothing.
+// read, takes motion from its Rigidbody and Transform, tells its wheels of the mud they drive into, and simulates nothing.
 using System.Collections.Generic;
 using UnityEngine;
 using DALTETEC.Math;
@@ -98,6 +98,38 @@ public class VehiclePhysics : MonoBehaviour, IVehiclePhysics
 		engine.Throttle = driver.Throttle;
 		steering = driver.Steering;
 		handbrake = driver.Handbrake;
+	}
+
+	/// <summary>
+	/// The car enters a trigger: a mud volume (one holding a MudTriggerHandler) is told to every wheel as
+	/// OnMudEnter with the mud's object.
+	/// </summary>
+	void OnTriggerEnter(Collider other)
+	{
+		TellWheelsOfMud(other, "OnMudEnter");
+	}
+
+	/// <summary>
+	/// The car leaves a trigger: leaving a mud volume is told to every wheel as OnMudExit.
+	/// </summary>
+	void OnTriggerExit(Collider other)
+	{
+		TellWheelsOfMud(other, "OnMudExit");
+	}
+
+	protected void TellWheelsOfMud(Collider other, string message)
+	{
+		if (null == other || null == other.GetComponent<MudTriggerHandler>())
+		{
+			return;
+		}
+		foreach (Transform wheel in wheels)
+		{
+			if (null != wheel)
+			{
+				wheel.SendMessage(message, other.gameObject, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 
 	public bool Initialized
