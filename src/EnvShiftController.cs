@@ -18,6 +18,7 @@ public class EnvShiftController : MonoBehaviour
 		// Only the first VehiclePhysics in the children is used; its CurrentSpeed drives the
 		// reflection rotation.
 		physics = gameObject.GetComponentInChildren <VehiclePhysics> ();
+		SetupEnvShiftMaterials();
 		
 		angle = 0.0f;
 	}
@@ -48,7 +49,6 @@ public class EnvShiftController : MonoBehaviour
 			}
 		}
 	
-		// Stays null until OnCarMaterialChanged runs, and Update iterates it.
 		materials = materialsList.ToArray ();
 	}
 	
