@@ -37,7 +37,7 @@ public class StartAnimEventTrigger : MonoBehaviour
 			}
 			
 			SoundsManager.Instance.PlaySource(animEventSource);
-            LevelRoot.Instance.SendMessage("PlayCrowd", SendMessageOptions.DontRequireReceiver);
+            LevelRoot.Instance.BroadcastMessage("PlayCrowd", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }
