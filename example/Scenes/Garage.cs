@@ -15,6 +15,7 @@ namespace DerbyHost
 
 			GameObject car = BuildCar("Player", root, new Vector3(0f, 0.5607721f, 0f), Quaternion.identity);
 			car.tag = "Player";
+			car.AddComponent<EnvShiftController>();
 
 			// The crane: the root moves the chain, the hook carries the car, the joint hangs between them.
 			GameObject chainRoot = Child(root, "ChainRoot", new Vector3(0f, 10f, 0f));

@@ -16,6 +16,7 @@ namespace DerbyHost
 
 			GameObject car = BuildCar("Player", root, new Vector3(0f, 2.5f, -55f), Quaternion.identity);
 			car.tag = "Player";
+			car.AddComponent<EnvShiftController>();
 
 			BuildCamera(root, car, new Vector3(0f, 4.7f, -61.5f));
 			BuildRaceSounds(root);
@@ -52,6 +53,13 @@ namespace DerbyHost
 			GameObject tyres = Child(arena, "tyres", new Vector3(0f, 0.5f, 30f));
 			tyres.AddComponent<BoxCollider>().size = new Vector3(6f, 1f, 2f);
 			tyres.AddComponent<AvoidDamage>();
+			// A mud pool: a wheel in it throws mud instead of dust, and the car's shadow lies on its surface.
+			GameObject mud = Child(arena, "mud", new Vector3(12f, 0.15f, -12f));
+			BoxCollider mudTrigger = mud.AddComponent<BoxCollider>();
+			mudTrigger.isTrigger = true;
+			mudTrigger.size = new Vector3(10f, 0.5f, 10f);
+			Visual(mud, new Vector3(10f, 0.01f, 10f), Mat("mud", "Diffuse"));
+			mud.AddComponent<MudTriggerHandler>();
 		}
 
 		/// <summary>
@@ -240,13 +248,23 @@ namespace DerbyHost
 			lineCollider.size = new Vector3(8f, 3f, 1f);
 			lineTrigger.AddComponent<StartAnimEventTrigger>().fireworks = Clip("fireworks", 3f);
 
+			// The fireworks' clip lights the left then the right sparks, and drops a falling rack (a collider that
+			// shows up, then stops colliding once it lies flat).
 			GameObject fireworks = Child(line, "Fireworks", new Vector3(0f, 6f, 2f));
 			Animated(fireworks, "fireworks_launch", 3f, false);
+			AnimationClip launch = fireworks.GetComponent<Animation>().clip;
+			ClipEvent(launch, 0.2f, "PlayEmitter", "sparks_left");
+			ClipEvent(launch, 0.6f, "PlayEmitter", "sparks_right");
+			ClipEvent(launch, 1.0f, "EnableCollider", "fireworks_rack");
+			ClipEvent(launch, 2.5f, "DisableCollider", "fireworks_rack");
 			GameObject sparksLeft = Child(fireworks, "sparks_left", new Vector3(-4f, 0f, 0f));
 			GameObject sparksRight = Child(fireworks, "sparks_right", new Vector3(4f, 0f, 0f));
+			GameObject rack = Child(fireworks, "fireworks_rack", new Vector3(0f, -5.5f, 1f));
+			rack.AddComponent<BoxCollider>().size = new Vector3(6f, 0.5f, 0.5f);
+			rack.active = false;
 			AnimEvents events = fireworks.AddComponent<AnimEvents>();
 			events.emitters = new ParticleSystem[] { Sparks(sparksLeft), Sparks(sparksRight) };
-			events.colliders = new Collider[0];
+			events.colliders = new Collider[] { rack.GetComponent<Collider>() };
 
 			float[] flagsX = { -5f, 5f };
 			foreach (float x in flagsX)
@@ -265,6 +283,18 @@ namespace DerbyHost
 			ParticleSystem ps = go.AddComponent<ParticleSystem>();
 			ps.emissionRate = 80f;
 			return ps;
+		}
+
+		/// <summary>
+		/// An event on clip: at time seconds the playing clip calls functionName(parameter) on its object.
+		/// </summary>
+		static void ClipEvent(AnimationClip clip, float time, string functionName, string parameter)
+		{
+			AnimationEvent evt = new AnimationEvent();
+			evt.time = time;
+			evt.functionName = functionName;
+			evt.stringParameter = parameter;
+			clip.AddEvent(evt);
 		}
 
 		/// <summary>
