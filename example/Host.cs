@@ -316,6 +316,9 @@ namespace DerbyHost
 				Print("  " + c.GetType().Name);
 				foreach (MemberInfo m in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
 				{
+					// Reading these would give the object its own copies, as in Unity: the shared ones are shown.
+					if (m.Name == "material" || m.Name == "materials" || m.Name == "mesh")
+						continue;
 					object value;
 					try
 					{
@@ -333,6 +336,12 @@ namespace DerbyHost
 					}
 					Print("    " + m.Name + " = " + Show(value));
 				}
+				Animation animation = c as Animation;
+				if (animation != null && animation.clip != null)
+				{
+					AnimationState state = animation[animation.clip.name];
+					Print("    " + state.name + ": time " + Show(state.time) + ", speed " + Show(state.speed) + (state.enabled ? ", playing" : ""));
+				}
 			}
 		}
 
@@ -343,13 +352,36 @@ namespace DerbyHost
 			UnityEngine.Object o = value as UnityEngine.Object;
 			if (o is object && o == null)
 				return "null (destroyed)";
+			Material mat = o as Material;
+			if (mat != null)
+				return ShowMaterial(mat);
+			Mesh mesh = o as Mesh;
+			if (mesh != null)
+				return mesh.name + " (" + mesh.vertexCount + " vertices)";
 			if (o != null)
 				return o.name;
+			if (value is Array)
+			{
+				List<string> items = new List<string>();
+				foreach (object item in (Array)value)
+					items.Add(Show(item));
+				return "[" + string.Join(", ", items) + "]";
+			}
 			if (value is string)
 				return "\"" + value + "\"";
 			if (value is float)
 				return ((float)value).ToString(CultureInfo.InvariantCulture);
 			return value.ToString();
+		}
+
+		/// <summary>A material: its name, texture, texture offset and, once set, where its cube map's forward turns.</summary>
+		protected static string ShowMaterial(Material mat)
+		{
+			string s = mat.name + " (texture " + (mat.mainTexture != null ? mat.mainTexture.name : "none") + ", offset " + mat.mainTextureOffset;
+			Vector3 cube = mat.GetMatrix("_CubeMatrix").MultiplyVector(Vector3.forward);
+			if ((cube - Vector3.forward).sqrMagnitude > 1e-8f)
+				s += ", cube forward " + cube;
+			return s + ")";
 		}
 	}
 }
