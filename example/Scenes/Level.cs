@@ -158,7 +158,8 @@ namespace DerbyHost
 			GameObject go = Child(root, "Trap", Vector3.zero);
 			go.tag = "Trap";
 			TrapManager trap = go.AddComponent<TrapManager>();
-			trap.activationDeltaTime = 20f;
+			// Short enough for level 6's mission (set off the trap 10 times) within the 3:00 race.
+			trap.activationDeltaTime = 12f;
 			trap.timeBeforeStart = 1f;
 			trap.effectFireDuration = 3f;
 			trap.effectElectricDuration = 3f;
