@@ -233,16 +233,31 @@ namespace DerbyHost
 				Print("no visible clip " + name);
 				return false;
 			}
-			if (kind == "click" || kind == "over")
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_ENTER));
-			if (kind == "click")
+			if (!target.mouseEnabled)
 			{
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_DOWN));
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_UP));
-				target.dispatchEvent(new MouseEvent(MouseEvent.CLICK));
+				// A ghosted or disabled button takes no mouse events.
+				Print("clip " + name + " takes no mouse");
+				EngineHost.Frame();
+				return true;
 			}
-			if (kind == "out")
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_LEAVE));
+			try
+			{
+				if (kind == "click" || kind == "over")
+					target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_ENTER));
+				if (kind == "click")
+				{
+					target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_DOWN));
+					target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_UP));
+					target.dispatchEvent(new MouseEvent(MouseEvent.CLICK));
+				}
+				if (kind == "out")
+					target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_LEAVE));
+			}
+			catch (Exception e)
+			{
+				// As the engine does with an exception in a script: logged, and the game goes on.
+				Debug.LogError(e.ToString());
+			}
 			EngineHost.Frame();
 			return true;
 		}

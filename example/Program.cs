@@ -21,6 +21,8 @@ namespace DerbyHost
 					break;
 				host.Run(line);
 			}
+			// Unity writes the saved settings when the player quits.
+			UnityEngine.PlayerPrefs.Save();
 			return 0;
 		}
 	}

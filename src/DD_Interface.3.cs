@@ -199,10 +199,10 @@ public partial class DD_Interface : FiniteStateMachine
 			}
 			else
 			{
-				// In wondering mode the branches split on the wondering level: earlier arenas are
+				// In wondering mode the branches split on the wondering level: arenas up to it are
 				// selectable, later ones are ghosted, and the current one is selected by a
 				// synthetic click.
-				if(i < playerData.WonderingModeLevel())
+				if(i <= playerData.WonderingModeLevel())
 				{
 					btArenas[i].gotoAndStop("up");
 				}

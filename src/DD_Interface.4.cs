@@ -78,6 +78,8 @@ public partial class DD_Interface : FiniteStateMachine
 
 
         mcUnlockedItemText = mcPopupOffgame.getChildByName<MovieClip>("mcUnlockedItemText");
+        mcPopupCarUnlocked = mcOffgame.getChildByName<MovieClip>("mcPopupCarUnlocked");
+        mcPopupCarUnlocked.visible = false;
 
         tfUnlockedItem = mcUnlockedItemText.getChildByName<TextField>("tfUnlockedItem");
         tfNewLook = mcPopupOffgame.getChildByName<TextField>("tfNewLook");

@@ -99,11 +99,17 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 		public static bool GetKeyUp(string name) { return released.Contains(Named(name)); }
 
-		/// <summary>The axis value the host set, 0 if none.</summary>
+		/// <summary>The axis value the host set; else, as Unity's default axes, the arrow keys held (-1, 0 or 1).</summary>
 		public static float GetAxis(string axisName)
 		{
 			float v;
-			return axes.TryGetValue(axisName, out v) ? v : 0f;
+			if (axes.TryGetValue(axisName, out v) && v != 0f)
+				return v;
+			if (axisName == "Horizontal")
+				return (held.Contains(KeyCode.RightArrow) ? 1f : 0f) - (held.Contains(KeyCode.LeftArrow) ? 1f : 0f);
+			if (axisName == "Vertical")
+				return (held.Contains(KeyCode.UpArrow) ? 1f : 0f) - (held.Contains(KeyCode.DownArrow) ? 1f : 0f);
+			return 0f;
 		}
 
 		public static bool GetMouseButton(int button) { return buttons[button]; }

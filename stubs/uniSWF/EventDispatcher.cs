@@ -16,7 +16,8 @@ namespace pumpkin.events
 		protected Dictionary<string, List<EventCallback>> listeners = new Dictionary<string, List<EventCallback>>();
 
 		/// <summary>
-		/// Adds a listener for the type; the same callback added twice is called twice.
+		/// Adds a listener for the type; a callback already listening to the type is not added again (the game
+		/// sets up the same buttons more than once and expects one call a click).
 		/// </summary>
 		public bool addEventListener(string type, EventCallback listenerFun)
 		{
@@ -26,7 +27,8 @@ namespace pumpkin.events
 				list = new List<EventCallback>();
 				listeners[type] = list;
 			}
-			list.Add(listenerFun);
+			if (!list.Contains(listenerFun))
+				list.Add(listenerFun);
 			return true;
 		}
 
