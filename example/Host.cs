@@ -52,6 +52,12 @@ namespace DerbyHost
 				print(line);
 		}
 
+		/// <summary>The player quits (the input ended): Unity writes the saved settings then.</summary>
+		public void Quit()
+		{
+			PlayerPrefs.Save();
+		}
+
 		/// <summary>Runs one command line; returns false for an unknown command.</summary>
 		public bool Run(string line)
 		{

@@ -21,8 +21,7 @@ namespace DerbyHost
 					break;
 				host.Run(line);
 			}
-			// Unity writes the saved settings when the player quits.
-			UnityEngine.PlayerPrefs.Save();
+			host.Quit();
 			return 0;
 		}
 	}
