@@ -21,7 +21,6 @@ namespace DerbyHost
 					break;
 				host.Run(line);
 			}
-			host.Quit();
 			return 0;
 		}
 	}
