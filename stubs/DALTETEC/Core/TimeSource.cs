@@ -58,5 +58,11 @@ namespace DALTETEC.Core
 			deltaTime = IsPaused ? 0.0f : engineDeltaTime * timeMultiplier;
 			totalTime += deltaTime;
 		}
+
+		/// <summary>The clock as the host's inspect shows it.</summary>
+		public override string ToString()
+		{
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "TotalTime {0:0.00}, TimeMultiplier {1}{2}", totalTime, timeMultiplier, IsPaused ? ", paused" : "");
+		}
 	}
 }
