@@ -37,7 +37,8 @@ namespace Derby.Tests
 
 			int from = host.Output.Count;
 			Play.Run(host, "key 6");
-			Assert.Contains(host.Output.GetRange(from, host.Output.Count - from), l => l.StartsWith("sound: trap_"));
+			Assert.Contains(host.Output.GetRange(from, host.Output.Count - from),
+				l => l == "sound: trap_electric" || l == "sound: trap_explosion" || l == "sound: trap_spring");
 
 			DD_GameManager game = GameObject.FindGameObjectWithTag("GameManagers").GetComponent<DD_GameManager>();
 			Play.Run(host, "key 5");
