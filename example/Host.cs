@@ -197,6 +197,11 @@ namespace DerbyHost
 			GameObject a = Need(pathA), b = Need(pathB);
 			if (a == null || b == null)
 				return;
+			if (a.collider != null && b.collider != null && Physics.GetIgnoreCollision(a.collider, b.collider))
+			{
+				Print("no contact: " + pathA + " passes through " + pathB);
+				return;
+			}
 			Vector3 dir = b.transform.position - a.transform.position;
 			dir = dir.sqrMagnitude > 0f ? dir.normalized : a.transform.forward;
 			if (a.rigidbody != null)
