@@ -110,7 +110,7 @@ namespace DerbyHost
 					Trigger(a[1], a[2], a[3]);
 					return true;
 				case "inspect":
-					Inspect(a[1]);
+					Inspect(string.Join(" ", a, 1, a.Length - 1));
 					return true;
 			}
 			Print("unknown command: " + line);
