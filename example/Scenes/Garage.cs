@@ -84,7 +84,8 @@ namespace DerbyHost
 			garageCam.vehicle = car.transform.Find("veh_chassis_rb").gameObject;
 
 			TrapCamera trapCamera = go.AddComponent<TrapCamera>();
-			trapCamera.trapCameraDuration = 1.5f;
+			// Long enough to watch the effect go off: it starts a second of slowed game time after the car drives on.
+			trapCamera.trapCameraDuration = 3f;
 			trapCamera.sourceOffset = new Vector3(0f, 12f, -18f);
 
 			go.AddComponent<DepthOfFieldController>();

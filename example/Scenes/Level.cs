@@ -67,7 +67,7 @@ namespace DerbyHost
 			manager.carOnStart = level < 4 ? 3 : 4;
 			manager.maxOpponents = 3 + (level + 1) / 2;
 			manager.maxVehiclesInWorld = manager.maxOpponents + 3;
-			manager.maxPlayerAttackCount = level < 5 ? 1 : 2;
+			manager.maxPlayerAttackCount = 2;
 			manager.firstSpawnDeltaTime = 5f;
 			manager.spawnDeltaTime = 4f - level * 0.25f;
 			// Liveries Enemy01 .. Enemy08, each level starting on another.
