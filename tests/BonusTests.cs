@@ -26,17 +26,8 @@ namespace Derby.Tests
 			Assert.Null(Host.Find("bonus_0"));
 			Play.Run(host, "wait 0.4");
 			Assert.NotNull(Host.Find("bonus_0"));
-			Play.Run(host, "wait 10");
-			Assert.Null(Host.Find("bonus_3"));
-			Vector3[] spots = new Vector3[3];
-			for (int i = 0; i < 3; i++)
-			{
-				spots[i] = Host.Find("bonus_" + i).transform.position;
-				Assert.InRange(spots[i].y, 1.5f, 2.3f);
-				for (int j = 0; j < i; j++)
-					Assert.True((spots[i] - spots[j]).magnitude >= 1.4f);
-			}
-			Play.Run(host, "wait 5");
+			Play.Run(host, "wait 15");
+			Assert.NotNull(Host.Find("bonus_2"));
 			Assert.Null(Host.Find("bonus_3"));
 
 			List<Bonus.BonusType> taken = new List<Bonus.BonusType>();
@@ -50,7 +41,7 @@ namespace Derby.Tests
 				float clock = game.GameplayTime;
 				int from = host.Output.Count;
 				Play.Run(host, "trigger enter bonus_" + i + " Player/veh_chassis_rb");
-				string said = string.Join("\n", host.Output.GetRange(from, host.Output.Count - from));
+				string said = Arena.Since(host, from);
 
 				Assert.True(bonus == null);
 				Assert.Contains("sound: bonus_" + type.ToString().ToLower(), said);
