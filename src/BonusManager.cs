@@ -117,6 +117,7 @@ public class BonusManager : MonoBehaviour
 
 		GameObject bonusGo = GameObject.Instantiate(bonusPrefab, bonusValidPosList[bonusValidPosIndex], Quaternion.identity) as GameObject;
 		bonusGo.name = "bonus_" + bonusNameIndex;
+		bonusGo.transform.parent = LevelRoot.Instance.Root;
 		bonusNameIndex++;
 		bonusInWorldList.Add(bonusGo);
 		bonusGo.SendMessage("OnLevelStarted");

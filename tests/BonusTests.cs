@@ -58,7 +58,7 @@ namespace Derby.Tests
 		}
 
 		[Fact]
-		public void ANewBonusSkipsTheSpotOfOneStillLyingAndNothingIsTakenOutsideTheRace()
+		public void ANewBonusSkipsTheSpotOfOneStillLyingAndNothingIsTakenUnderAiOrOutsideTheRace()
 		{
 			Host host = Arena.Race();
 			TimeManager.Instance.MasterSource.TimeMultiplier = 10f;
@@ -70,6 +70,8 @@ namespace Derby.Tests
 			Assert.True((first - last).magnitude >= 1.4f);
 
 			TimeManager.Instance.MasterSource.TimeMultiplier = 1f;
+			Play.Run(host, "key 3", "trigger enter bonus_0 Player/veh_chassis_rb", "key 4");
+			Assert.NotNull(Host.Find("bonus_0"));
 			Host.Find("GameManagers").GetComponent<DD_GameManager>().GameOverType = DD_GameManager.GameOverTypes.Timeout;
 			Play.Run(host, "wait 0.1", "trigger enter bonus_0 Player/veh_chassis_rb");
 			Assert.NotNull(Host.Find("bonus_0"));
