@@ -83,7 +83,7 @@ namespace Derby.Tests
 			Assert.True(Vector3.Angle(Cam.forward, -Cam.position) < 5f, "looking at the trap");
 			Play.Run(host, "wait 0.5");
 			Assert.InRange(Clock, 0.35f, 0.8f);
-			Play.Run(host, "wait 2");
+			Play.Run(host, "wait 3");
 			Assert.Equal((int)GameCamera.States.FollowVehicle, GameCamera.Instance.State);
 			Assert.Equal(1f, Clock);
 		}

@@ -58,7 +58,7 @@ namespace Derby.Tests
 			Assert.Equal(1f, TimeManager.Instance.MasterSource.TimeMultiplier);
 			Assert.True(player.GetComponent<PlayerKeyboardInputs>().enabled);
 			Play.Run(host, "wait 1");
-			Assert.InRange(trap.TrapActivationTimer, 15f, 20f);
+			Assert.InRange(trap.TrapActivationTimer, trap.activationDeltaTime - 5f, trap.activationDeltaTime);
 		}
 
 		[Fact]
