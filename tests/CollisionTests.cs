@@ -9,9 +9,7 @@ namespace Derby.Tests
 		/// <summary>Level 1 from a new game, the car past the start wall and the clock running; the player at -15 0 0 facing opponent_1.</summary>
 		public static Host Race()
 		{
-			Host host = Play.Start("wait 1", "click btPlaySP", "wait 3", "click btContinue", "wait 12",
-				"trigger enter StartWallTrigger Player/veh_chassis_rb", "place Player/veh_chassis_rb 0 0.5 -30",
-				"trigger exit StartWallTrigger Player/veh_chassis_rb", "wait 1", "place Player/veh_chassis_rb -15 0.5 0");
+			Host host = Arena.Race("wait 1", "place Player/veh_chassis_rb -15 0.5 0");
 			Assert.Equal(DD_GameManager.GameStates.Race, Game().GameState);
 			return host;
 		}
