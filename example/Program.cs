@@ -21,8 +21,7 @@ namespace DerbyHost
 					break;
 				host.Run(line);
 			}
-			// The engine writes the saved settings when the player quits, as Unity does.
-			UnityEngine.PlayerPrefs.Save();
+			host.Quit();
 			return 0;
 		}
 	}
