@@ -707,7 +707,8 @@ public class DD_GameManager : MonoBehaviour
 	}
 	
 	private void ShowTutorialPopupIfNeverSeen() {
-		// The popup is shown every round; nothing here checks whether it was seen before.
+		if(interfaces.PlayerData.TutorialHasBeenShown)
+			return;
 		interfaces.ShowPopup("tutorial");
 		initialSequenceIsShowingTutorial = true;
 		initialSequenceIsShowingTutorialTime = TimeManager.Instance.MasterSource.TotalTime;

@@ -35,6 +35,10 @@ namespace Derby.Tests
 			Assert.Contains("btArena2 [up]", Play.Screen(host));
 			Play.Run(host, "frames 3");
 			Assert.Equal("level_2", Application.loadedLevelName);
+			Play.Run(host, "frames 5");
+			Assert.DoesNotContain("mcPopupTutorial", Play.Screen(host));
+			Race.Intro(host);
+			Assert.Equal(DD_GameManager.GameStates.Race, Race.Manager.GameState);
 		}
 	}
 }
