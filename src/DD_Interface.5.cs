@@ -111,6 +111,7 @@ public partial class DD_Interface : FiniteStateMachine
 			case "help":			
 				mcPopupIngame.gotoAndStop("help");
 				btPlayPopup = mcPopupIngame.getChildByName<MovieClip> ("btPlayPopup");
+				btPlayPopup.visible = true;
 
 				localizationUtils.AddTranslationText (mcPopupIngame.getChildByName<TextField> ("tfHelp1"), "{help1}");
 				localizationUtils.AddTranslationText (mcPopupIngame.getChildByName<TextField> ("tfHelp2"), "{help2}");

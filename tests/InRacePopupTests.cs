@@ -17,12 +17,19 @@ namespace Derby.Tests
 			Assert.False(TimeManager.Instance.MasterSource.IsPaused);
 
 			Play.Run(host, "key P");
-			Assert.Contains("mcPopupIngame [paused]", Play.Screen(host));
+			string screen = Play.Screen(host);
+			Assert.Contains("mcPopupIngame [paused]", screen);
+			Assert.Contains("btPlay [", screen);
+			Assert.DoesNotContain("btPause [", screen);
 			float clock = Race.Manager.GameplayTime;
 			Play.Run(host, "wait 1");
 			Assert.Equal(clock, Race.Manager.GameplayTime);
 			Play.Run(host, "key P", "wait 1");
 			Assert.True(Race.Manager.GameplayTime < clock - 0.9f);
+			Assert.Contains("btPause [", Play.Screen(host));
+			Play.Run(host, "click btHelp");
+			Assert.Contains("btPlayPopup", Play.Screen(host));
+			Play.Run(host, "click btPlayPopup");
 
 			Play.Run(host, "click btQuit");
 			Assert.True(TimeManager.Instance.MasterSource.IsPaused);
