@@ -228,8 +228,8 @@ public partial class DD_Interface : FiniteStateMachine
 		btContinueToRace.visible = inWonderingMode;
 
 		// Выставляем правильное состояние звука
-		btSoundOff.visible = inWonderingMode;
-		btSoundOn.visible = inWonderingMode;
+		btSoundOff.visible = inWonderingMode && !SoundsManager.Instance.SoundsActive;
+		btSoundOn.visible = inWonderingMode && SoundsManager.Instance.SoundsActive;
 		btMenu.visible = inWonderingMode;
 		btHelp.visible = inWonderingMode;
 
@@ -650,6 +650,10 @@ public partial class DD_Interface : FiniteStateMachine
 	void ShowWonderingModeUnlokedPopup()
 	{
 		Debug.Log("*** ShowWonderingModeUnlokedPopup ***");
+		// The car popup and its two buttons, with the free-mode text; btGoSee tells them apart by the type.
+		ShowPopupCarUnlocked();
+		unlockPopupType = UnlockPopupType.WonderingModeUnloked;
+		localizationUtils.AddTranslationText(mcPopupCarUnlocked.getChildByName<TextField>("tfPopup"), "{reward_free_mode_unlocked}");
 	}
 	
 	#endregion FinalReward

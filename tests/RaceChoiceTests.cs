@@ -28,6 +28,7 @@ namespace Derby.Tests
 			Assert.Contains("btArena3 [dn]", screen);
 			Assert.Contains("btArena4 [gh]", screen);
 			Assert.Contains("\"Wreck 5 cars with the turbo on\"", screen);
+			Assert.DoesNotContain("btSoundOff", screen);
 
 			Play.Run(host, "click btArena4", "click btArena2");
 			screen = Play.Screen(host);

@@ -36,6 +36,16 @@ namespace Derby.Tests
 		}
 
 		[Fact]
+		public void AFirstWinOffersFreeModeWhoseGoAndSeeOpensItsRaceChoice()
+		{
+			Host host = End(Race.Intro(Play.Start(Race.FromGarage)), DD_GameManager.GameOverTypes.Finished, 2000);
+			Play.Run(host, "wait 5");
+			Assert.Contains("tfPopup \"Free mode unlocked!\"", Play.Screen(host));
+			Play.Run(host, "click btGoSee");
+			Assert.Contains("btContinueToRace", Play.Screen(host));
+		}
+
+		[Fact]
 		public void LastWinLeadsToTheFinalPageWhichResetsProgressAndPlaysAgain()
 		{
 			Host host = End(Race.Start("cl=6 ts=9000"), DD_GameManager.GameOverTypes.Finished, 9000);
