@@ -102,7 +102,11 @@ namespace Derby.Tests
 			Assert.True(hit.volume > light);
 
 			int from = host.Output.Count;
-			Play.Run(host, "click btSoundOn", "wait 1", "collide Player/veh_chassis_rb opponent_1/veh_chassis_rb 30", "click btSoundOff");
+			AudioSource crowd = System.Array.Find(Host.Find("GameSoundManager").GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "crowd_background");
+			Play.Run(host, "click btSoundOn", "wait 1", "collide Player/veh_chassis_rb opponent_1/veh_chassis_rb 30");
+			Assert.True(crowd.mute);
+			Play.Run(host, "click btSoundOff");
+			Assert.False(crowd.mute);
 			Assert.Equal(new[] { "click", "ingame_music" }, Sounds(host, from));
 		}
 	}

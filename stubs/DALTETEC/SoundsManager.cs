@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Singleton on the persistent root. Every sound goes through it: PlaySource plays a source only while
 /// sounds are on, PlayMusicSource plays the music source only while music is on. Turning music off stops
-/// the music; turning it on again starts musicClip on the music source.
+/// the music; turning it on again starts musicClip on the music source. Turning sounds off mutes every source
+/// that is playing; turning them on again unmutes them.
 /// </summary>
 public class SoundsManager : MonoBehaviour
 {
@@ -25,7 +26,17 @@ public class SoundsManager : MonoBehaviour
 	public bool SoundsActive
 	{
 		get { return soundsActive; }
-		set { soundsActive = value; }
+		set
+		{
+			soundsActive = value;
+			foreach (AudioSource source in FindObjectsOfType(typeof(AudioSource)) as AudioSource[])
+			{
+				if (soundsActive || source.isPlaying)
+				{
+					source.mute = !soundsActive;
+				}
+			}
+		}
 	}
 
 	public bool MusicActive
