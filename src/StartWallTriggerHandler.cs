@@ -76,9 +76,7 @@ public class StartWallTriggerHandler : MonoBehaviour
 
 				for(int i=0; i<4; i++)
 				{
-					// The stored coefficients are multiplied by ten when restored, not returned as
-					// they were.
-					vehiclePhysics.RefreshSuspensionSpringCoeff(i, springCoeffs[i]*10.0f);
+					vehiclePhysics.RefreshSuspensionSpringCoeff(i, springCoeffs[i]);
 				}
 			}
 		}

@@ -74,6 +74,7 @@ namespace Derby.Tests
 			Assert.True(car.GetComponent<PlayerKeyboardInputs>().enabled);
 
 			VehiclePhysics physics = car.GetComponent<VehiclePhysics>();
+			Assert.All(physics.Suspensions, s => Assert.Equal(36000f, s.SpringCoeff));
 			Play.Run(host, "hold UpArrow", "hold LeftArrow", "hold X", "frames 2");
 			Assert.Equal(1f, physics.Engine.Throttle);
 			Assert.Equal(-1f, physics.Steering);

@@ -11,4 +11,10 @@ public class Suspension
 	{
 		SpringCoeff = springCoeff;
 	}
+
+	/// <summary>The spring as the host's inspect shows it.</summary>
+	public override string ToString()
+	{
+		return "SpringCoeff " + SpringCoeff.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
 }
