@@ -543,11 +543,11 @@ public class FollowVehicle : MonoBehaviour {
 				transform.rotation = originalRotation;
 				
 				fovNow = 68f;
-				// Pushing the start time back holds the slow motion until the camera is turned
+				// Moving the start time later holds the slow motion until the camera is turned
 				// toward the crash.
 				if(angleWeight < float.Epsilon) {
 					/* On n'a pas fini le rallenty tant qu'on ne regarde pas l'objet */
-					crashTimer -= dt;
+					crashTimer += dt;
 				}
 				
 				

@@ -100,7 +100,14 @@ namespace Derby.Tests
 			Assert.True(Clock < 0.6f, "slow motion: " + Clock);
 			Assert.True(Cam.GetComponent<DepthOfField>().enabled);
 			Assert.True(Fov > 56f);
+			// The wreck out of the camera's sight holds the slow motion until it is in sight again.
+			Transform wreck = Host.Find("opponent_1/veh_chassis_rb").transform;
+			Vector3 seen = wreck.position;
+			wreck.position = Cam.position + Cam.right * 40f;
 			Play.Run(host, "wait 1");
+			Assert.True(Clock < 1f, "slow motion: " + Clock);
+			wreck.position = seen;
+			Play.Run(host, "wait 2");
 			Assert.Equal(1f, Clock);
 		}
 
