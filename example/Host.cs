@@ -110,7 +110,7 @@ namespace DerbyHost
 					Body(a[1], go => { go.rigidbody.velocity = V(a, 2); });
 					return true;
 				case "collide":
-					Collide(a[1], a[2], F(a[3]));
+					Collide(a);
 					return true;
 				case "trigger":
 					Trigger(a[1], a[2], a[3]);
@@ -188,32 +188,45 @@ namespace DerbyHost
 		}
 
 		/// <summary>
-		/// A contact between two bodies, each told of the other, A driving into B at the given speed: A's body moves
-		/// towards B at that speed for a frame before the contact (B keeps its own velocity), and each side's relative
+		/// Contacts between pairs of bodies (`collide A B SPEED`, more pairs after it), each side told of the other, A
+		/// driving into B at the given speed: A's body moves towards B at that speed for a frame before the contacts (B
+		/// keeps its own velocity), then every pair's contact comes in the same physics step; each side's relative
 		/// velocity is its own minus the other's.
 		/// </summary>
-		protected void Collide(string pathA, string pathB, float speed)
+		protected void Collide(string[] args)
 		{
-			GameObject a = Need(pathA), b = Need(pathB);
-			if (a == null || b == null)
-				return;
-			if (a.collider != null && b.collider != null && Physics.GetIgnoreCollision(a.collider, b.collider))
+			List<(GameObject a, GameObject b, Vector3 dir)> contacts = new List<(GameObject, GameObject, Vector3)>();
+			bool moved = false;
+			for (int i = 1; i + 2 < args.Length; i += 3)
 			{
-				Print("no contact: " + pathA + " passes through " + pathB);
-				return;
+				GameObject a = Need(args[i]), b = Need(args[i + 1]);
+				if (a == null || b == null)
+					continue;
+				if (a.collider != null && b.collider != null && Physics.GetIgnoreCollision(a.collider, b.collider))
+				{
+					Print("no contact: " + args[i] + " passes through " + args[i + 1]);
+					continue;
+				}
+				Vector3 dir = b.transform.position - a.transform.position;
+				dir = dir.sqrMagnitude > 0f ? dir.normalized : a.transform.forward;
+				if (a.rigidbody != null)
+				{
+					a.rigidbody.velocity = dir * F(args[i + 2]);
+					moved = true;
+				}
+				contacts.Add((a, b, dir));
 			}
-			Vector3 dir = b.transform.position - a.transform.position;
-			dir = dir.sqrMagnitude > 0f ? dir.normalized : a.transform.forward;
-			if (a.rigidbody != null)
-			{
-				a.rigidbody.velocity = dir * speed;
+			if (moved)
 				EngineHost.Frame();
+			foreach ((GameObject a, GameObject b, Vector3 dir) in contacts)
+			{
+				Vector3 relative = (a.rigidbody != null ? a.rigidbody.velocity : Vector3.zero) - (b.rigidbody != null ? b.rigidbody.velocity : Vector3.zero);
+				Vector3 point = (a.transform.position + b.transform.position) * 0.5f;
+				a.SendMessage("OnCollisionEnter", Contact(a, b, relative, point, -dir), SendMessageOptions.DontRequireReceiver);
+				b.SendMessage("OnCollisionEnter", Contact(b, a, -relative, point, dir), SendMessageOptions.DontRequireReceiver);
 			}
-			Vector3 relative = (a.rigidbody != null ? a.rigidbody.velocity : Vector3.zero) - (b.rigidbody != null ? b.rigidbody.velocity : Vector3.zero);
-			Vector3 point = (a.transform.position + b.transform.position) * 0.5f;
-			a.SendMessage("OnCollisionEnter", Contact(a, b, relative, point, -dir), SendMessageOptions.DontRequireReceiver);
-			b.SendMessage("OnCollisionEnter", Contact(b, a, -relative, point, dir), SendMessageOptions.DontRequireReceiver);
-			EngineHost.Frame();
+			if (contacts.Count > 0)
+				EngineHost.Frame();
 		}
 
 		protected static Collision Contact(GameObject self, GameObject other, Vector3 relativeVelocity, Vector3 point, Vector3 normal)

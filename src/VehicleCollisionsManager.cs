@@ -21,7 +21,7 @@ public class VehicleCollisionsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Keyed by the two object names concatenated; replaced with an empty dictionary after every
+    /// Keyed by the two objects' instance IDs concatenated; replaced with an empty dictionary after every
     /// FixedUpdate.
     /// </summary>
     protected Dictionary<string, VehicleCollisionData> collisions;
@@ -172,10 +172,10 @@ public class VehicleCollisionsManager : MonoBehaviour
     public void OnCollision(GameObject go, Collision collision)
     {
     	// A pair fires OnCollisionEnter on both cars. The second report finds the reversed key and
-    	// is dropped, so only the first reporter's Collision is used. Pairs are matched by name
-    	// alone.
-    	string a = go.name;
-        string b = collision.gameObject.name;
+    	// is dropped, so only the first reporter's Collision is used. Pairs are matched by the
+    	// objects' identity, as every car body has the same name.
+    	string a = go.GetInstanceID() + ":";
+        string b = collision.gameObject.GetInstanceID() + ":";
         
         string c = a + b;
         string d = b + a;

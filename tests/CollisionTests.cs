@@ -31,8 +31,10 @@ namespace Derby.Tests
 			Health player = Health("Player"), opponent = Health("opponent_1");
 
 			// The player drives into the standing opponent: it takes all of the 8 m/s (x 1.2), the player nothing.
-			Play.Run(host, "collide Player/veh_chassis_rb opponent_1/veh_chassis_rb 8", "wait 0.1");
+			// Another pair's contact in the same physics step counts too.
+			Play.Run(host, "collide Player/veh_chassis_rb opponent_1/veh_chassis_rb 8 opponent_2/veh_chassis_rb opponent_3/veh_chassis_rb 20", "wait 0.1");
 			Assert.Equal(100f - 8f * 1.2f, opponent.Energy, 0);
+			Assert.Equal(100f - 20f * 1.2f, Health("opponent_3").Energy, 0);
 			Assert.Equal(100f, player.Energy);
 			Assert.Equal(200, Game().Score);
 			Assert.Contains("\"Weak hit\"", Play.Screen(host));

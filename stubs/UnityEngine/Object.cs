@@ -8,7 +8,9 @@ namespace UnityEngine
 	/// </summary>
 	public class Object
 	{
+		static int s_LastInstanceID;
 		string m_Name = "";
+		int m_InstanceID = ++s_LastInstanceID;
 		/// <summary>Set once the object has been destroyed; it then compares equal to null.</summary>
 		internal bool destroyed;
 
@@ -36,6 +38,12 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y)
 		{
 			return !(x == y);
+		}
+
+		/// <summary>A number of this object's own, which no other object has.</summary>
+		public int GetInstanceID()
+		{
+			return m_InstanceID;
 		}
 
 		public override string ToString()
@@ -94,6 +102,7 @@ namespace UnityEngine
 		{
 			Object copy = (Object)MemberwiseClone();
 			copy.destroyed = false;
+			copy.m_InstanceID = ++s_LastInstanceID;
 			return copy;
 		}
 	}
