@@ -240,15 +240,18 @@ public partial class DD_Interface : FiniteStateMachine
 	}
 	
 	/// <summary>
-	/// Unlike the overload below, this adds listeners every time, so calling it twice on one clip
-	/// registers the handlers twice.
+	/// As in the overload below, a listener is added only if that event has none yet, so a popup
+	/// shown again does not stack handlers on its buttons.
 	/// </summary>
 	public void SetupButton(MovieClip mc)
 	{
 		mc.gotoAndStop("up");
-		mc.addEventListener(MouseEvent.MOUSE_DOWN, OnBtnsClick);
-		mc.addEventListener(MouseEvent.MOUSE_ENTER, OnBtnsEnter);
-		mc.addEventListener(MouseEvent.MOUSE_LEAVE, OnBtnsLeave);
+		if (!mc.hasEventListener(MouseEvent.MOUSE_DOWN))
+			mc.addEventListener(MouseEvent.MOUSE_DOWN, OnBtnsClick);
+		if (!mc.hasEventListener(MouseEvent.MOUSE_ENTER))
+			mc.addEventListener(MouseEvent.MOUSE_ENTER, OnBtnsEnter);
+		if (!mc.hasEventListener(MouseEvent.MOUSE_LEAVE))
+			mc.addEventListener(MouseEvent.MOUSE_LEAVE, OnBtnsLeave);
 	}
 	
 	public void SetupButton(MovieClip mc, EventDispatcher.EventCallback BtnUpCallback)

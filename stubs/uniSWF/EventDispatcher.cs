@@ -16,8 +16,7 @@ namespace pumpkin.events
 		protected Dictionary<string, List<EventCallback>> listeners = new Dictionary<string, List<EventCallback>>();
 
 		/// <summary>
-		/// Adds a listener for the type; a callback already listening to the type is not added again (the game
-		/// sets up the same buttons more than once and expects one call a click).
+		/// Adds a listener for the type; the same callback added twice is called twice.
 		/// </summary>
 		public bool addEventListener(string type, EventCallback listenerFun)
 		{
@@ -27,8 +26,7 @@ namespace pumpkin.events
 				list = new List<EventCallback>();
 				listeners[type] = list;
 			}
-			if (!list.Contains(listenerFun))
-				list.Add(listenerFun);
+			list.Add(listenerFun);
 			return true;
 		}
 
