@@ -175,9 +175,9 @@ public class CameraOrbit : MonoBehaviour
 		Vector3 angles = r.eulerAngles;
 		alpha = ClampAngle(angles.x,minAngle.y,maxAngle.y);
 		beta = ClampAngle(angles.y,minAngle.x,maxAngle.x);
-		// The rotation is rebuilt from the clamped angles, but offset keeps the unclamped
-		// direction.
+		// The rotation and offset are rebuilt from the clamped angles.
 		r = Quaternion.Euler(alpha,beta,0);
+		offset = r * Vector3.forward;
 		sourceOffset = offset*distance;
 		
 	}
@@ -364,13 +364,23 @@ public class CameraOrbit : MonoBehaviour
 		ClampSourceOffsetAndDistance();
 	}
 	
-	void FixedUpdate()
+	/// <summary>
+	/// The mouse is read every frame, so a press or release in a frame without a physics step is
+	/// not missed.
+	/// </summary>
+	void Update()
 	{
 		if(null==target)
 			return;
 		
 		if(inputEnabled)
 			UpdateInputs();
+	}
+	
+	void FixedUpdate()
+	{
+		if(null==target)
+			return;
 		
 		float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
 		

@@ -141,6 +141,17 @@ namespace Derby.Tests
 			Assert.True(Car.position.y < 1f, "the car has dropped");
 			Assert.Equal(-19f, orbit.Alpha, 1);
 			Assert.Equal(-45f, orbit.Beta, 1);
+
+			// A flick upward coasts into the pitch limit and the camera stays on it.
+			Play.Run(host, "mouse down 400 300", "mouse move 400 250", "mouse move 400 150", "mouse up 400 50", "wait 1");
+			Assert.Equal(-80f, orbit.Alpha, 1);
+			Assert.True(Vector3.Angle(orbit.sourceOffset, Quaternion.Euler(orbit.Alpha, orbit.Beta, 0f) * Vector3.forward) < 0.1f);
+			// A release ends the drag also in a frame that has no physics step.
+			for (int i = 0; i < 6; i++)
+			{
+				Play.Run(host, "mouse down 400 300", "mouse up 400 300", "frames 1");
+				Assert.False(orbit.IsDragging);
+			}
 		}
 	}
 }
