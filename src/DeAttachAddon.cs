@@ -35,7 +35,7 @@ public class DeAttachAddon : MonoBehaviour
 			var rb = gameObject.AddComponent<Rigidbody>();
 			rb.velocity = vehicleRb.velocity;
 			// Add some random torque to spin it off.
-			rb.AddForceAtPosition(new Vector3(0, 150, 0), new Vector3(UnityEngine.Random.Range(-2f,2f), 0.0f, UnityEngine.Random.Range(-2f,2f)));
+			rb.AddForceAtPosition(new Vector3(0, 150, 0), transform.position + new Vector3(UnityEngine.Random.Range(-2f,2f), 0.0f, UnityEngine.Random.Range(-2f,2f)));
 
 			// Stops DoorDamagedController on this part from swinging it.
 			gameObject.BroadcastMessage("OnDeattachAddon", SendMessageOptions.DontRequireReceiver);		

@@ -83,5 +83,20 @@ namespace Derby.Tests
 			Assert.False(Host.Find("Player/veh_chassis/glass_front").GetComponent<MeshRenderer>().enabled);
 			Assert.True(Host.Find("Player/veh_chassis_rb/fx_damaged_smoke(Clone)").GetComponent<ParticleSystem>().isPlaying);
 		}
+
+		[Fact]
+		public void APartKnockedOffFarFromTheArenaCentreSpinsGently()
+		{
+			Host host = Race();
+			Play.Run(host, "place Player/veh_chassis_rb 40 0.5 40", "wait 0.5");
+			Transform body = Host.Find("Player/veh_chassis_rb").transform, spoiler = Host.Find("Player/veh_chassis/spoiler").transform;
+			// opponent_2 rams the player's tail until the spoiler falls off.
+			Vector3 behind = 2f * spoiler.position - body.position;
+			for (int i = 0; i < 4 && spoiler.rigidbody == null; i++)
+				Play.Run(host, "velocity Player/veh_chassis_rb 0 0 0", "place opponent_2/veh_chassis_rb " + behind.x + " 0.5 " + behind.z,
+					"collide opponent_2/veh_chassis_rb Player/veh_chassis_rb 30");
+			Assert.Equal("LevelRoot", spoiler.parent.name);
+			Assert.InRange(spoiler.rigidbody.angularVelocity.magnitude, 0.1f, 10f);
+		}
 	}
 }
