@@ -25,12 +25,13 @@ public class AnimEvents : MonoBehaviour
         foreach (Collider obj in colliders)
         {
             Debug.Log("name to check" + obj.name);
-            // Exact name match here, unlike PlayEmitter; this activates the whole GameObject,
-            // while DisableCollider only disables the Collider component.
+            // Exact name match here, unlike PlayEmitter; this activates the whole GameObject and
+            // enables the Collider component that DisableCollider disables.
             if (obj.name == name)
             {
                 Debug.Log("found");
                 obj.gameObject.active = true;
+                obj.enabled = true;
             }
         }
     }

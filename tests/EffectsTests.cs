@@ -77,6 +77,9 @@ namespace Derby.Tests
 			Assert.True(rack.active && rack.collider.enabled);
 			Play.Run(host, "wait 2");
 			Assert.False(rack.collider.enabled);
+			// The next car over the line switches the rack's collider on again.
+			Play.Run(host, "trigger enter StartLineTrigger Player/veh_chassis_rb", "wait 1.2");
+			Assert.True(rack.collider.enabled);
 		}
 	}
 }
