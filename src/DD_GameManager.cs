@@ -535,7 +535,6 @@ public class DD_GameManager : MonoBehaviour
 					Debug.Log("TIME OUT!! destructionCount " + destructionCount + " destructionTarget " + destructionTarget);
 					if(destructionCount >= destructionTarget) {
 						gameOverType = GameOverTypes.Finished;
-						interfaces.CreateDynamicFlyer(new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.GoodEnd, "{flyer_win}", (int)(Screen.width * 0.5f), -40));
 					} else {
 						gameOverType = GameOverTypes.Timeout;
 					}
