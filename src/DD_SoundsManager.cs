@@ -340,6 +340,9 @@ public class DD_SoundsManager : MonoBehaviour {
 					// so this pooled source keeps it for whatever it plays next.
 					source.volume = 0.4f + Random.Range(0.0f, 0.6f);
 				break;
+				default:
+					// A type with no clip here plays nothing, not the pooled source's last clip.
+					return;
             }
 			SoundsManager.Instance.PlaySource(source);
         }
