@@ -114,6 +114,9 @@ public class TrapDamageController : MonoBehaviour
 			return;
 
 		trapData = data;
+		// A second trap before the first one's effect ends keeps the threshold saved by the first.
+		if(!IsUnderTrapDamage())
+			prevMinDamageForDead = health.minDamageForDead;
 		startDamageTime = TimeManager.Instance.MasterSource.TotalTime;
 		
 		// Trap types without a case keep the previous trapDamage.
@@ -130,9 +133,7 @@ public class TrapDamageController : MonoBehaviour
 				break;
 		}
 		
-		// Zero threshold lets tiny per-frame trap damage kill. A second trap before the first ends
-		// saves the zeroed value as the one to restore.
-		prevMinDamageForDead = health.minDamageForDead;
+		// Zero threshold lets tiny per-frame trap damage kill.
 		health.minDamageForDead = 0.0f;
 	}
 }

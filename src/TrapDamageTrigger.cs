@@ -44,7 +44,7 @@ public class TrapDamageTrigger : MonoBehaviour
 		}
 		
 		//if it was filled, and it wont damage, we make some shake effect
-		else if( !triggerActive && other.gameObject.transform.parent.tag == "Player" && trapManagerRef.TrapAlmostReady )
+		else if( !triggerActive && other.gameObject.transform.parent != null && other.gameObject.transform.parent.tag == "Player" && trapManagerRef.TrapAlmostReady )
 		{
 			GameCamera.ShakeData shakeData = new GameCamera.ShakeData( TimeManager.Instance.MasterSource.TotalTime, 0.1f, 0.4f, true );
 			GameCamera.Instance.StartShake( shakeData );
