@@ -138,13 +138,12 @@ public class DD_VehicleAi : FiniteStateMachine
 		limitSpeed = 70.0f;
 		aiBase.targetSpeed = limitSpeed;
 
-		if(targetHealth == null) {
-			if(ChooseTarget()) {
-				targetTimer = time;
-				targetTimeMax = (8.0f + Random.Range(0.0f, 4.0f));
-			} else {
-				State = (int)States.RunAway;
-			}
+		// A target already set by a hit is chased as long as a newly chosen one.
+		if(targetHealth != null || ChooseTarget()) {
+			targetTimer = time;
+			targetTimeMax = (8.0f + Random.Range(0.0f, 4.0f));
+		} else {
+			State = (int)States.RunAway;
 		}
 	}
 

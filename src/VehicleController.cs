@@ -96,7 +96,9 @@ public class VehicleController : MonoBehaviour {
     	
 		aiBase.enabled = true;
 		aiRace.enabled = true;
-		playerKeyboardInputs.enabled = false;
+		if (!isOpponent) {
+			playerKeyboardInputs.enabled = false;
+		}
 		
 		aiRace.limitSpeed = 100 * VehicleUtils.ToMetersPerSecs;
 		
