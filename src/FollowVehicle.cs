@@ -223,7 +223,7 @@ public class FollowVehicle : MonoBehaviour {
 	{
 		// The follow offset is first set to where the camera sits now relative to the car, so the
 		// blend back to the original offsets starts from the current view.
-		sourceOffset = (gameObject.transform.position - vehicle.gameObject.transform.position);
+		sourceOffset = vehicle.gameObject.transform.InverseTransformDirection(gameObject.transform.position - vehicle.gameObject.transform.position);
 		
 		SetupCamInterp((DALTETECVector3)origSourceOffset, (DALTETECVector3)origTargetOffset, time, timeLenght);
 		
@@ -487,7 +487,7 @@ public class FollowVehicle : MonoBehaviour {
 				float turboShakeIntensity = frontSpeed * 0.025f;
 				
 				if(turboShakeIntensity > 15f)
-					noiseIntensity = 15f;
+					turboShakeIntensity = 15f;
 				
 				GameCamera.ShakeData newShakeData = new GameCamera.ShakeData(
 					time, 0.5f,

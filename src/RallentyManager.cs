@@ -59,7 +59,8 @@ public class RallentyManager : MonoBehaviour
 		// immediately without a ramp.
 		if (_rallentyIntT < DALTETECMath.Epsilon)
 		{
-			// if deceleration is too small, exit
+			// if deceleration is too small, exit; a ramp still running is cancelled
+			startRallentyTimer = -1;
 			TimeManager.Instance.MasterSource.TimeMultiplier = _rallentyTo;
 			Time.fixedDeltaTime = rallentyFixedDeltaTime * _rallentyTo;
 			return;

@@ -21,7 +21,7 @@ public class TurboParticlesController : MonoBehaviour
 		GameObject nitroGo = (GameObject) Instantiate (nitroPrefab);
 		nitroGo.transform.parent = transform;
 		nitroGo.transform.localPosition = new Vector3();
-		nitroGo.transform.localRotation = new Quaternion();
+		nitroGo.transform.localRotation = Quaternion.identity;
 
 		ParticleSystem[] tmpSystems = nitroGo.GetComponentsInChildren <ParticleSystem>();
 		foreach(ParticleSystem particleSyst in tmpSystems)
