@@ -193,7 +193,7 @@ public class DD_WheelGraphics : MonoBehaviour {
 		if (!polylineActive) {
 			// A new strip starts with a point flagged isFirst, then the regular point is added
 			// below.
-			if (slide >= slideThreshold && contactData.TypeOfSurface != ContactData.SurfaceType.None) {
+			if (slide >= slideThreshold && contactData.TypeOfSurface != ContactData.SurfaceType.None && vehiclePhysics.wheelOnGround((int)index)) {
 				polylineActive = true;
 				ptTemplate.isFirst = true;
 				polyline.AddPoint(ptTemplate);

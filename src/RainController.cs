@@ -16,6 +16,8 @@ public class RainController : MonoBehaviour
 		gameManager = GameObject.FindGameObjectWithTag("GameManagers").GetComponent<DD_GameManager>();
 		soundsManager = GameObject.FindGameObjectWithTag("GameSoundManager").GetComponent<DD_SoundsManager>();
 		rainGo = GameObject.FindGameObjectWithTag("Rain");
+		if (null == rainGo)
+			return;
 		
 		// Only level_2 starts with rain active; every other level starts dry.
 		if (Application.loadedLevelName.Equals("level_2")) 
