@@ -133,8 +133,10 @@ public partial class DD_Interface : FiniteStateMachine
         
         SetupOffgameButton(btRewardGarage, string.Empty);
 
-        btRewardContinue.visible = true;
-        btRewardGarage.visible = true;
+        // The buttons wait for the panel animation, or for the unlock popup when one is pending.
+        btRewardContinue.visible = false;
+        btRewardGarage.visible = false;
+        showUnlockPopupTime = -1f;
 
         int health = interfaceHealth;
         int score = gameManager.Score;

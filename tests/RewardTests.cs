@@ -49,7 +49,7 @@ namespace Derby.Tests
 		public void LastWinLeadsToTheFinalPageWhichResetsProgressAndPlaysAgain()
 		{
 			Host host = End(Race.Start("cl=6 ts=9000"), DD_GameManager.GameOverTypes.Finished, 9000);
-			Play.Run(host, "click btRewardContinue");
+			Play.Run(host, "wait 5", "click btRewardContinue");
 			string screen = Play.Screen(host);
 			Assert.Contains("mcPopupOffgame [finalreward]", screen);
 			Assert.Contains("\"Game complete!\"", screen);

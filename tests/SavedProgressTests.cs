@@ -12,7 +12,7 @@ namespace Derby.Tests
 			Host host = Race.Intro(Play.Start(Race.FromGarage));
 			Race.Manager.Score = 3000;
 			Race.Manager.GameOverType = DD_GameManager.GameOverTypes.Finished;
-			Play.Run(host, "wait 7.5", "click btRewardGarage", "wait 1.5");
+			Play.Run(host, "wait 12.5", "click btRewardGarage", "wait 1.5");
 			Assert.Equal(1, GameObject.FindGameObjectWithTag("GameManagers").GetComponent<Garage>().CurrentVehicleId);
 			host.Quit();
 
