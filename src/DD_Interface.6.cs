@@ -27,9 +27,8 @@ public partial class DD_Interface : FiniteStateMachine
 	
 	void CreateGoodSpeedFlyier(FlyiersOptions flyierOptions)
 	{
-		// The score is taken from the current speed when the flyer starts and added only when the
-		// flyer reaches "end" in StopSpeedFlyier. A second speed flyer started before then
-		// overwrites it, so both flyers add the newer value.
+		// The score is taken from the current speed when the flyer starts, shown on the flyer's own
+		// score label, and added from that label when the flyer reaches "end" in StopSpeedFlyier.
 		scoreToAdd = _kmhInt;
 		
 		MovieClip mcSvolazSpeedTrap = new MovieClip("Flash/demolition_derby.swf:mcSvolazSpeedTrapAnimClass");
@@ -56,9 +55,9 @@ public partial class DD_Interface : FiniteStateMachine
 		MovieClip mc = (MovieClip)evt.currentTarget;
 		mc.gotoAndStop("end");
 		mc.visible = false;
-		// The score is granted here, when the animation finishes. A flyer removed early from the
-		// list or from the stage never adds its points.
-		gameManager.AddToScore(scoreToAdd);
+		// The score is granted here, when the animation finishes, from this flyer's own "+N" label.
+		// A flyer removed early from the list or from the stage never adds its points.
+		gameManager.AddToScore(int.Parse(mc.getChildByName<MovieClip>("mcScoreText").getChildByName<TextField>("tfLabel").text));
 		flyiersList.Remove(mc);
 		mc.parent.removeChild(mc);
 	}
