@@ -223,6 +223,7 @@ public class DD_SoundsManager : MonoBehaviour {
 		if (source != null)
         {
             source.clip = gameClip;
+            source.volume = 1.0f;
 			SoundsManager.Instance.PlaySource(source);
         }
     }
@@ -235,6 +236,7 @@ public class DD_SoundsManager : MonoBehaviour {
         if (source != null)
         {
             source.clip = lastSecondsTrap;
+            source.volume = 1.0f;
 			SoundsManager.Instance.PlaySource(source);
         }
     }
@@ -250,6 +252,7 @@ public class DD_SoundsManager : MonoBehaviour {
 
         if (source != null)
         {
+            source.volume = 1.0f;
             switch (soundType)
             {
                 case GeneralGameSounds.HurryUp:
@@ -257,8 +260,10 @@ public class DD_SoundsManager : MonoBehaviour {
                     {
                         source.clip = null;
                     }
-
-                    source.clip = hurryUp;
+                    else
+                    {
+                        source.clip = hurryUp;
+                    }
                     break;
 
                 case GeneralGameSounds.BonusMoney:
@@ -336,8 +341,8 @@ public class DD_SoundsManager : MonoBehaviour {
 						}
 					}
                     source.clip = recklessDrive[indexRecklessClip];
-					// Sets the volume anywhere from 0.4 up to 1.0. No other case sets the volume,
-					// so this pooled source keeps it for whatever it plays next.
+					// Sets the volume anywhere from 0.4 up to 1.0. The other pooled sounds set it
+					// back to 1.0 before they play.
 					source.volume = 0.4f + Random.Range(0.0f, 0.6f);
 				break;
 				default:
