@@ -24,7 +24,7 @@ namespace com.norronor
         /// </param>
         void GiveAward(uint awardId);
 
-        void HasAward(uint awardId);
+        bool HasAward(uint awardId);
         #endregion
     }
 }
