@@ -317,7 +317,7 @@ public class Garage : FiniteStateMachine
 			{
 				// The next car is loaded only once the old one is fully out. The chain is then
 				// reset at -10, where the slide-in starts.
-				SetupPlayer(showroomVehicleId ,timeRatio * timeTransition * changeVehicleVersus * axis);
+				SetupPlayer(showroomVehicleId ,-timeTransition * axis);
 				// Resetting here keeps the jump to the new position from counting as wheel roll.
 				prevPos = playerRef.rigidbody.position;
 				if (isOnChain)
