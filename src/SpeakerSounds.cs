@@ -136,16 +136,15 @@ public class SpeakerSounds : MonoBehaviour
 	#region private_methods
 
 	/// <summary>
-	/// Shuffles in place, so the serialized arrays are reordered at every Start. Range(0, n - 1)
-	/// with ints excludes n - 1, so element n - 1 never stays in place; with two clips they always
-	/// swap.
+	/// Shuffles in place, so the serialized arrays are reordered at every Start. Range(0, n) with
+	/// ints excludes n, so element n - 1 swaps with any of the first n, itself included.
 	/// </summary>
 	public static void Shuffle<T>(T[] array)
 	{
 	    var n = array.Length;
 	    while (n > 1)
 	    {
-	        var k = UnityEngine.Random.Range(0, n - 1);
+	        var k = UnityEngine.Random.Range(0, n);
 	        n--;
 	        var temp = array[n];
 	        array[n] = array[k];
@@ -385,7 +384,7 @@ public class SpeakerSounds : MonoBehaviour
 	{
 		isJingleTime = false;
 		gameManager = GameObject.FindGameObjectWithTag("GameManagers").GetComponent<DD_GameManager>();
-		// Calls Start again, which adds another AudioSource component and rebuilds the queue and
+		// Calls Start again, which keeps the AudioSource component and rebuilds the queue and
 		// shuffles.
 		Start();
 	}
@@ -400,7 +399,7 @@ public class SpeakerSounds : MonoBehaviour
 		{
 			PlaySpeakerSound( SoundsType.SlideshowEntire );
 		}
-		else
+		else if( !source.isPlaying )
 		{
 			PlaySpeakerSound( SoundsType.SlideshowFirstPart );
 			
@@ -548,12 +547,15 @@ public class SpeakerSounds : MonoBehaviour
 	#endregion 
 	#region monobehaviour
 	/// <summary>
-	/// Also called from OnLevelStarted, so every call adds an AudioSource and replaces the pending
-	/// queue.
+	/// Also called from OnLevelStarted, so every call replaces the pending queue; the AudioSource is
+	/// added once.
 	/// </summary>
 	void Start ()
 	{
-		source = gameObject.AddComponent<AudioSource>();
+		if( source == null )
+		{
+			source = gameObject.AddComponent<AudioSource>();
+		}
 		source.loop = false;
 		source.playOnAwake = false;
 		source.volume = 1;
@@ -596,12 +598,11 @@ public class SpeakerSounds : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Ascending order, so lower priority values are considered first. The difference is truncated
-	/// to int, so priorities less than 1 apart compare as equal.
+	/// Ascending order, so lower priority values are considered first.
 	/// </summary>
 	private int SortByPriority( SpeakerEvent a, SpeakerEvent b )
 	{
-		return (int)(a.priority - b.priority);
+		return a.priority.CompareTo( b.priority );
 	}
 	
 	void Update () 
@@ -632,17 +633,15 @@ public class SpeakerSounds : MonoBehaviour
 				{
 					eventsToRemove.Add( sE );
 				} 
-				// At most one event plays per frame; the first in priority order whose cooldown
-				// has passed wins.
-				if( !p )
+				// At most one event plays per frame, and only once the source is free; the first in
+				// priority order whose cooldown has passed wins.
+				if( !p && !source.isPlaying )
 				{
 					//            time in which this was expected      has passed   
 					if(        sE.LastTimePlayed < 0 ||   now > sE.LastTimePlayed + sE.delayTime  )
 					{
 						PlaySpeakerSound( sE.eventType );
 						p = true;
-						// The time is stamped even if PlaySpeakerSound played nothing because the
-						// source was busy, so the cooldown still starts.
 						sE.LastTimePlayed = now;
 						eventsToRemove.Add( sE );
 					}

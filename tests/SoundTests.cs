@@ -83,9 +83,11 @@ namespace Derby.Tests
 			Host host = ToTheArena();
 			Play.Run(host, "wait 12");
 			int from = host.Output.Count;
-			Play.Run(host, "trigger enter bonus_0 Player/veh_chassis_rb", "trigger enter bonus_1 Player/veh_chassis_rb", "wait 3");
+			Play.Run(host, "trigger enter bonus_0 Player/veh_chassis_rb", "trigger enter bonus_1 Player/veh_chassis_rb", "wait 1");
+			Assert.Single(Sounds(host, from).FindAll(s => s.StartsWith("speaker_bonus")));
+			Play.Run(host, "wait 2");
 			List<string> sounds = Sounds(host, from);
-			Assert.Single(sounds.FindAll(s => s.StartsWith("speaker_bonus")));
+			Assert.Equal(2, sounds.FindAll(s => s.StartsWith("speaker_bonus")).Count);
 			Assert.Equal(2, sounds.FindAll(s => s.StartsWith("bonus_")).Count);
 		}
 
