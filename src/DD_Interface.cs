@@ -334,8 +334,8 @@ public partial class DD_Interface : FiniteStateMachine
         this.mcLangFlags = this.mcLanguageSelectorModule.getChildByName<MovieClip>("mcLangFlags");
         // Picks the layout frame by the enum's integer value, so the enum order has to match the
         // frame order in the module.
-        this.mcLanguageSelectorModule.gotoAndStop((object)(int)this.langSelType);
-        this.mcLangFlags.gotoAndStop((object)Localizations.Instance.currentLanguage.ToUpper());
+        this.mcLanguageSelectorModule.gotoAndStop((int)this.langSelType);
+        this.mcLangFlags.gotoAndStop(Localizations.Instance.currentLanguage.ToUpper());
         this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible = false;
         this.mcLangFlags.addEventListener(MouseEvent.CLICK, new EventDispatcher.EventCallback(this.OnFlagsClick));
         this.mcLangFlags.addEventListener(MouseEvent.MOUSE_ENTER, new EventDispatcher.EventCallback(this.OnLangEnter));
@@ -352,11 +352,11 @@ public partial class DD_Interface : FiniteStateMachine
                 // language when English is active, otherwise English.
                 if (Localizations.Instance.currentLanguage != Localizations.Instance.mcLanguage)
                 {
-                    this.mcLangFlags.gotoAndStop((object)Localizations.Instance.mcLanguage.ToUpper());
+                    this.mcLangFlags.gotoAndStop(Localizations.Instance.mcLanguage.ToUpper());
                 }
                 else
                 {
-                    this.mcLangFlags.gotoAndStop((object)"EN");
+                    this.mcLangFlags.gotoAndStop("EN");
                 }
                 this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible = false;
                 // The start ping is sent only on the first call, because firstTimeInStartPage is
@@ -382,14 +382,14 @@ public partial class DD_Interface : FiniteStateMachine
                 break;
             case LangSelectorType.menu:
                 this.mcFlagMenuAnim = mcLanguageSelectorModule.getChildByName<MovieClip>("mcFlagMenuAnim");
-                this.mcFlagMenuAnim.gotoAndStop((object)1);
+                this.mcFlagMenuAnim.gotoAndStop(1);
                 this.mcFlagMenu = mcFlagMenuAnim.getChildByName<MovieClip>("mcFlagMenu");
                 // Entries are named mcLang1 to mcLang13, and entry n is parked on frame n. The
                 // label on that frame is later read as its language code.
                 for (int counter = 0; counter < this.mcLang.Length; ++counter)
                 {
                     this.mcLang[counter] = mcFlagMenu.getChildByName<MovieClip>("mcLang" + (counter + 1).ToString());
-                    this.mcLang[counter].gotoAndStop((object)(counter + 1));
+                    this.mcLang[counter].gotoAndStop(counter + 1);
                     this.mcLang[counter].addEventListener(MouseEvent.CLICK, new EventDispatcher.EventCallback(this.OnLangClick));
                     this.mcLang[counter].addEventListener(MouseEvent.MOUSE_ENTER, new EventDispatcher.EventCallback(this.OnLangEnter));
                     this.mcLang[counter].addEventListener(MouseEvent.MOUSE_LEAVE, new EventDispatcher.EventCallback(this.OnLangLeave));
@@ -402,7 +402,7 @@ public partial class DD_Interface : FiniteStateMachine
                 for (int counter = 0; counter < this.mcLang.Length; ++counter)
                 {
                     this.mcLang[counter] = this.mcFlagPopup.getChildByName<MovieClip>("mcLang" + (counter + 1).ToString());
-                    this.mcLang[counter].gotoAndStop((object)(counter + 1));
+                    this.mcLang[counter].gotoAndStop(counter + 1);
                     this.mcLang[counter].addEventListener(MouseEvent.CLICK, new EventDispatcher.EventCallback(this.OnLangClick));
                     this.mcLang[counter].addEventListener(MouseEvent.MOUSE_ENTER, new EventDispatcher.EventCallback(this.OnLangEnter));
                     this.mcLang[counter].addEventListener(MouseEvent.MOUSE_LEAVE, new EventDispatcher.EventCallback(this.OnLangLeave));
@@ -412,16 +412,16 @@ public partial class DD_Interface : FiniteStateMachine
                 // disableInputForLang stops the main flag from showing its hover state.
                 this.mcFlagPopup.visible = this.firstTimeInStartPage;
                 this.disableInputForLang = this.mcFlagPopup.visible;
-                this.mcFlagPopup.getChildByName<MovieClip>("mcClosePopup").addEventListener(MouseEvent.CLICK, (EventDispatcher.EventCallback)(n =>
+                this.mcFlagPopup.getChildByName<MovieClip>("mcClosePopup").addEventListener(MouseEvent.CLICK, n =>
                 {
                     this.mcFlagPopup.visible = false;
                     this.disableInputForLang = false;
-                }));
+                });
                 break;
             // Forces English and strips the listeners added above, so the flag is hidden and
             // inert. The removal has to come after the listeners are registered.
             case LangSelectorType.eng:
-                this.mcLangFlags.gotoAndStop((object)"en");
+                this.mcLangFlags.gotoAndStop("en");
                 this.mcLangFlags.visible = false;
                 Localizations.Instance.changeLanguage("en");
                 this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible = false;
@@ -441,7 +441,7 @@ public partial class DD_Interface : FiniteStateMachine
         // and mcLang is only filled in the menu and popup layouts.
         if (Input.GetMouseButtonDown(0) && this.langSelType == LangSelectorType.menu && (!NotLangSelected() && !this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible))
         {
-            this.mcFlagMenuAnim.gotoAndStop((object)"end");
+            this.mcFlagMenuAnim.gotoAndStop("end");
             this.mcFlagMenuAnim.visible = false;
         }
     }
@@ -471,16 +471,16 @@ public partial class DD_Interface : FiniteStateMachine
         // The entry's frame label is the language code. It is lowercased for Localizations and
         // uppercased for the flag frame.
         Localizations.Instance.currentLanguage = this.mcLang[index].currentLabel.ToLower();
-        this.mcLangFlags.gotoAndStop((object)this.mcLang[index].currentLabel.ToUpper());
+        this.mcLangFlags.gotoAndStop(this.mcLang[index].currentLabel.ToUpper());
         if (this.langSelType == LangSelectorType.menu)
         {
             // Plays the close animation from "stop" and parks it, hidden, on "end".
-            this.mcFlagMenuAnim.gotoAndPlay((object)"stop");
-            this.mcFlagMenuAnim.addFrameScript((object)"end", (MovieClipPlayer.FrameCallback)(n =>
+            this.mcFlagMenuAnim.gotoAndPlay("stop");
+            this.mcFlagMenuAnim.addFrameScript("end", n =>
             {
-                this.mcFlagMenuAnim.gotoAndStop((object)"end");
+                this.mcFlagMenuAnim.gotoAndStop("end");
                 this.mcFlagMenuAnim.visible = false;
-            }));
+            });
         }
         if (this.langSelType == LangSelectorType.popup)
         {
@@ -518,7 +518,7 @@ public partial class DD_Interface : FiniteStateMachine
     {
         byte[] bytes = new byte[1];
         WWW wwwLangEvent = new WWW(langEvt, bytes);
-        yield return (object)wwwLangEvent;
+        yield return wwwLangEvent;
     }
 
     private void OnFlagsClick(CEvent evt)
@@ -534,7 +534,7 @@ public partial class DD_Interface : FiniteStateMachine
                 if (Localizations.Instance.currentLanguage != Localizations.Instance.mcLanguage)
                 {
                     Localizations.Instance.changeLanguage(Localizations.Instance.mcLanguage);
-                    this.mcLangFlags.gotoAndStop((object)"EN");
+                    this.mcLangFlags.gotoAndStop("EN");
 
                     // The counter reaches 2 only after the non-en start ping and the first switch
                     // to English. This ping therefore fires at most once, and only after those
@@ -548,7 +548,7 @@ public partial class DD_Interface : FiniteStateMachine
                 else if (Localizations.Instance.currentLanguage != "en")
                 {
                     Localizations.Instance.changeLanguage("en");
-                    this.mcLangFlags.gotoAndStop((object)Localizations.Instance.mcLanguage.ToUpper());
+                    this.mcLangFlags.gotoAndStop(Localizations.Instance.mcLanguage.ToUpper());
 
                     // Fires only when the counter is 1, which the non-en start ping sets. Moving
                     // the counter to 2 makes this ping one-shot and arms the return-to-original
@@ -565,14 +565,14 @@ public partial class DD_Interface : FiniteStateMachine
                 // playing from frame 1 opens it up to "stop".
                 if (this.mcFlagMenuAnim.currentLabel == "stop")
                 {
-                    this.mcFlagMenuAnim.gotoAndPlay((object)"stop");
-                    this.mcFlagMenuAnim.addFrameScript((object)"end", (MovieClipPlayer.FrameCallback)(n => this.mcFlagMenuAnim.gotoAndStop((object)"end")));
+                    this.mcFlagMenuAnim.gotoAndPlay("stop");
+                    this.mcFlagMenuAnim.addFrameScript("end", n => this.mcFlagMenuAnim.gotoAndStop("end"));
                 }
                 else
                 {
                     this.mcFlagMenuAnim.visible = true;
-                    this.mcFlagMenuAnim.gotoAndPlay((object)1);
-                    this.mcFlagMenuAnim.addFrameScript((object)"stop", (MovieClipPlayer.FrameCallback)(n => this.mcFlagMenuAnim.gotoAndStop((object)"stop")));
+                    this.mcFlagMenuAnim.gotoAndPlay(1);
+                    this.mcFlagMenuAnim.addFrameScript("stop", n => this.mcFlagMenuAnim.gotoAndStop("stop"));
                 }
                 break;
             case LangSelectorType.popup:
