@@ -342,12 +342,12 @@ public partial class DD_Interface : FiniteStateMachine
         this.mcLangFlags.addEventListener(MouseEvent.MOUSE_LEAVE, new EventDispatcher.EventCallback(this.OnLangLeave));
         // True when the validated start language is not English. In the mono layout the selector
         // is only visible then.
-        bool flag = !Localizations.Instance.CheckValidLanguage(Localizations.Instance.mcLanguage).Equals("en");
+        bool startLanguageNotEnglish = !Localizations.Instance.CheckValidLanguage(Localizations.Instance.mcLanguage).Equals("en");
         switch (langSelType)
         {
             case LangSelectorType.mono:
                 this.mcLanguageSelectorModule.visible = Localizations.Instance.mcLanguage != "en";
-                mcLanguageSelectorModule.visible = flag;
+                mcLanguageSelectorModule.visible = startLanguageNotEnglish;
                 // Shows the flag of the language a click would switch to. That is the original
                 // language when English is active, otherwise English.
                 if (Localizations.Instance.currentLanguage != Localizations.Instance.mcLanguage)
@@ -365,7 +365,7 @@ public partial class DD_Interface : FiniteStateMachine
                 {
                     // Only this branch advances languageEventsCounter. After any of the other
                     // pings the counter stays 0, so the click pings in OnFlagsClick never fire.
-                    if (Localizations.Instance.mcLanguage != "en" && flag)
+                    if (Localizations.Instance.mcLanguage != "en" && startLanguageNotEnglish)
                     {
                         this.StartCoroutine(LaunchLangEvent(totalwreckage_non_en));
                         languageEventsCounter++;
@@ -439,7 +439,7 @@ public partial class DD_Interface : FiniteStateMachine
         // Closes the menu layout on a click that lands on neither an entry nor the main flag. The
         // layout test must come first, because mcFlagMenuAnim is only assigned in the menu layout
         // and mcLang is only filled in the menu and popup layouts.
-        if (Input.GetMouseButtonDown(0) && this.langSelType == LangSelectorType.menu && (!NotLangSelected() && !this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible))
+        if (Input.GetMouseButtonDown(0) && this.langSelType == LangSelectorType.menu && (!IsLangEntryHovered() && !this.mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible))
         {
             this.mcFlagMenuAnim.gotoAndStop("end");
             this.mcFlagMenuAnim.visible = false;
@@ -450,15 +450,15 @@ public partial class DD_Interface : FiniteStateMachine
     /// True when any entry's hover overlay is showing, meaning the pointer is over one of the
     /// language entries.
     /// </summary>
-    private bool NotLangSelected()
+    private bool IsLangEntryHovered()
     {
-        bool flag = false;
+        bool hovered = false;
         for (int index = 0; index < this.mcLang.Length; ++index)
         {
             if (this.mcLang[index].getChildByName<MovieClip>("mcFlagOver").visible)
-                flag = true;
+                hovered = true;
         }
-        return flag;
+        return hovered;
     }
 
     private void OnLangClick(CEvent evt)
