@@ -349,8 +349,7 @@ public partial class DD_Interface : FiniteStateMachine
 	bool IsCurrentLevelAchievementCompleted(int level)
 	{
 		DD_Achievements.AchievementType levelAch = GetCurrentLevelAchievement(level);
-		bool currentLevelAchCompleted = achievementsManager.IsAchievementDone(level, levelAch);
-		return currentLevelAchCompleted;
+		return achievementsManager.IsAchievementDone(level, levelAch);
 	}
 	
 	void OnMouseBGRelease(CEvent evt)
@@ -371,14 +370,12 @@ public partial class DD_Interface : FiniteStateMachine
 	
 	void OnLevelSelectedEnter(CEvent evt)
 	{
-		MovieClip evtClip = evt.currentTarget as MovieClip;
-		evtClip.getChildByName("mcLevelIconRollover").visible = true;
+		(evt.currentTarget as MovieClip).getChildByName("mcLevelIconRollover").visible = true;
 	}
 	
 	void OnLevelSelectedLeave(CEvent evt)
 	{
-		MovieClip evtClip = evt.currentTarget as MovieClip;
-		evtClip.getChildByName("mcLevelIconRollover").visible = false;
+		(evt.currentTarget as MovieClip).getChildByName("mcLevelIconRollover").visible = false;
 	}
 	
 	void LoadingInChooseRaceState()

@@ -324,14 +324,12 @@ public partial class DD_Interface : FiniteStateMachine {
 	}
 	
 	public void OnOffgameBtnsEnter(CEvent evt) {
-		MovieClip mcButton = evt.currentTarget as MovieClip;
-		mcButton.gotoAndStop("ov");
+		(evt.currentTarget as MovieClip).gotoAndStop("ov");
 	}
 	
 	
 	public void OnOffgameBtnsLeave(CEvent evt) {
-		MovieClip mcButton = evt.currentTarget as MovieClip;
-		mcButton.gotoAndStop("up");
+		(evt.currentTarget as MovieClip).gotoAndStop("up");
 	}
 	
 	

@@ -465,9 +465,8 @@ public partial class DD_Interface : FiniteStateMachine
     {
         if (!this.inputEnabled)
             return;
-        MovieClip movieClip = evt.currentTarget as MovieClip;
         // This handler is only registered on mcLang entries, so the index is always found.
-        int index = System.Array.IndexOf<MovieClip>(this.mcLang, movieClip);
+        int index = System.Array.IndexOf<MovieClip>(this.mcLang, evt.currentTarget as MovieClip);
         // The entry's frame label is the language code. It is lowercased for Localizations and
         // uppercased for the flag frame.
         Localizations.Instance.currentLanguage = this.mcLang[index].currentLabel.ToLower();
@@ -516,9 +515,7 @@ public partial class DD_Interface : FiniteStateMachine
     /// </summary>
     private IEnumerator LaunchLangEvent(string langEvt)
     {
-        byte[] bytes = new byte[1];
-        WWW wwwLangEvent = new WWW(langEvt, bytes);
-        yield return wwwLangEvent;
+        yield return new WWW(langEvt, new byte[1]);
     }
 
     private void OnFlagsClick(CEvent evt)
