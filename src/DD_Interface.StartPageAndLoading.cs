@@ -38,13 +38,13 @@ public partial class DD_Interface : FiniteStateMachine {
 		MovieClipOverlayCameraBehaviour.overlayCameraName = "UICamera";
 		stage = MovieClipOverlayCameraBehaviour.instance.stage;
 		
-		DALTETEC.Core.FSM.Object<FSMObject, int>.Function a = delegate(FiniteStateMachine.FSMObject self, float time) {
+		DALTETEC.Core.FSM.Object<FSMObject, int>.Function doNothing = delegate(FiniteStateMachine.FSMObject self, float time) {
 		};
 		
 		
 	
 		// ALL state
-		fsmObject.AddState(Void, a, a, a);
+		fsmObject.AddState(Void, doNothing, doNothing, doNothing);
 		
 		
 		
