@@ -175,8 +175,8 @@ public partial class DD_Interface : FiniteStateMachine
 		mcArenaPhotos = mcPopupOffgame.getChildByName<MovieClip>("mcArenaPhotos");
 		mcArenaPhotos.gotoAndStop(currentLevel + 1);
 		
-		btArenas = new MovieClip[7];
-		for(int i = 0; i < 7; i++)
+		btArenas = new MovieClip[LevelsCount];
+		for(int i = 0; i < LevelsCount; i++)
 		{
 			btArenas[i] = mcPopupOffgame.getChildByName<MovieClip>("btArena" + (i + 1).ToString());
 			
