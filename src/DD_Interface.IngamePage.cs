@@ -152,16 +152,16 @@ public partial class DD_Interface : FiniteStateMachine
 
 	void RemoveAllPopupsExceptTutorial()
 	{
-		string _ret = null;
-		string retAll = null;
+		string tutorialPopup = null;
+		string removedPopup = null;
 		// Pops every popup until RemovePopup returns null. If a tutorial popup was among them, the
 		// last one found is shown again afterwards.
 		do{
-			retAll = RemovePopup();
-			if(retAll!=null && IsAPopupTutorial(retAll)) _ret = retAll;
-		}while(retAll!=null);
-		if(_ret!=null)
-			ShowPopup(_ret);
+			removedPopup = RemovePopup();
+			if(removedPopup!=null && IsAPopupTutorial(removedPopup)) tutorialPopup = removedPopup;
+		}while(removedPopup!=null);
+		if(tutorialPopup!=null)
+			ShowPopup(tutorialPopup);
 	}
 #endregion
 	
@@ -305,7 +305,7 @@ public partial class DD_Interface : FiniteStateMachine
 		int currentLevel = inWonderingMode?selectedLevelInWonderingMode:playerData.GetCurrentLevel();
 		
 		DD_Achievements.AchievementType achType = GetCurrentLevelAchievement(currentLevel);
-		bool prevLevelsCompleted = achievementsManager.IsAchievementDone(currentLevel, achType);
+		bool isSecondaryMissionCompleted = achievementsManager.IsAchievementDone(currentLevel, achType);
 		isAchievTrapsActive = (achType==DD_Achievements.AchievementType.TRAP_ACTIVATION);
 		isAchievDestroyActive = (achType==DD_Achievements.AchievementType.COLLISIONS_WITH_TURBO);
 
@@ -359,9 +359,9 @@ public partial class DD_Interface : FiniteStateMachine
 		
 		// The energy-bar requirement applies only while this level's achievement is still undone;
 		// the mission panel is hidden once it is done.
-		percentEnergyBarNeeded = (achType==DD_Achievements.AchievementType.ENERGY_MIN && !prevLevelsCompleted);
+		percentEnergyBarNeeded = (achType==DD_Achievements.AchievementType.ENERGY_MIN && !isSecondaryMissionCompleted);
 		
-		mcMissionModule.visible = !prevLevelsCompleted;
+		mcMissionModule.visible = !isSecondaryMissionCompleted;
 		
 		achievementsCounter = 0;
 		
