@@ -372,10 +372,10 @@ public partial class DD_Interface : FiniteStateMachine
 		flyier.x = flyierOptions.x;
 		flyier.y = flyierOptions.y;
 		
-		MovieClip text2 = flyier.getChildByName<MovieClip>("mcText");
-		if (null != text2)
+		MovieClip mcText = flyier.getChildByName<MovieClip>("mcText");
+		if (null != mcText)
 		{
-			localizationUtils.AddTranslationText (text2.getChildByName<TextField>("tfLabel"), flyierOptions.flyierText);
+			localizationUtils.AddTranslationText (mcText.getChildByName<TextField>("tfLabel"), flyierOptions.flyierText);
 		}
 		
 		//Hack to make blink
@@ -418,11 +418,11 @@ public partial class DD_Interface : FiniteStateMachine
 	/* FLYERS DINAMICI */
 	public void CreateDynamicFlyer(FlyiersOptions flyierOptions)
 	{
-		Boolean result = FlyiersOptions.FlyierType.GoodEnd == flyierOptions.type || 
+		Boolean isEndFlyer = FlyiersOptions.FlyierType.GoodEnd == flyierOptions.type || 
 			FlyiersOptions.FlyierType.BadEnd == flyierOptions.type || FlyiersOptions.FlyierType.TimesUp == flyierOptions.type;
 		
 		//Durante l'ultimo istante di gioco non visualizza flyers se non sono quelli di fine time
-		if(gameManager.GameplayTime <= 0 && !result) 
+		if(gameManager.GameplayTime <= 0 && !isEndFlyer) 
 			return;		
 		
 		
