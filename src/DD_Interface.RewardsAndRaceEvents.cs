@@ -168,7 +168,7 @@ public partial class DD_Interface : FiniteStateMachine
         {
             // Free mode progress is read before it is raised, so the comparison below can tell
             // whether this race moved it forward.
-            int value1 = playerData.WonderingModeLevel();
+            int previousWonderingModeLevel = playerData.WonderingModeLevel();
 
             // A negative free mode level means free mode had not been reached before this race, so
             // the label announces an unlock rather than the plain free mode text.
@@ -186,7 +186,7 @@ public partial class DD_Interface : FiniteStateMachine
             lastReward = playerData.NextLevel();
             // The popup is shown only when free mode progress grew in this race. Replaying an
             // older level leaves it unchanged, so no popup appears.
-            showPopup = value1 < playerData.WonderingModeLevel();
+            showPopup = previousWonderingModeLevel < playerData.WonderingModeLevel();
 
             localizationUtils.AddTranslationText(tfFreeModeUnlockedLabel, freeModeUnlocked ? "{reward_free_mode_unlocked}" : "{reward_free_mode}");
         }
