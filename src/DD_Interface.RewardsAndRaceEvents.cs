@@ -179,7 +179,7 @@ public partial class DD_Interface : FiniteStateMachine
 
             // Free mode progress only ever grows. It takes the larger of the stored value and the
             // level just finished, which is read before NextLevel advances it.
-            playerData.SetWonderingModeEnabled(Mathf.Max(playerData.WonderingModeLevel(), playerData.GetCurrentLevel()));
+            playerData.SetWonderingModeLevel(Mathf.Max(playerData.WonderingModeLevel(), playerData.GetCurrentLevel()));
 
             // NextLevel moves the player to the next level. Its result decides whether Space on
             // this screen leads to the final reward page or back to race selection.

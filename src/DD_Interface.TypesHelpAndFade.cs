@@ -78,7 +78,7 @@ public partial class DD_Interface : FiniteStateMachine
 			return wonderingModeLevel;
 		}
 
-		public void	SetWonderingModeEnabled(int level)
+		public void	SetWonderingModeLevel(int level)
 		{
 			wonderingModeLevel = level;
 		}
