@@ -517,7 +517,7 @@ public partial class DD_Interface : FiniteStateMachine
 		
 		//correct textField offset
 		tfText.x = mcFlyer_left.x + (mcFlyer_left.width*0.3f); //il centro era a 1/6 di left e adesso e` a meta`!
-		tfText.width = (Single) width;
+		tfText.width = width;
 		
 		FixUVs (mcFlyer_center);
 		
@@ -610,7 +610,7 @@ public partial class DD_Interface : FiniteStateMachine
 		//correct textField offset
 		tfText.x = mcFlyer_left.x + (mcFlyer_left.width*0.3f); //il centro era a 1/6 di left e adesso e` a meta`!
 		
-		tfText.width = (Single) width;
+		tfText.width = width;
 		
 		FixUVs (mcFlyer_center);
 		
