@@ -556,7 +556,7 @@ public partial class DD_Interface : FiniteStateMachine
 				mcPopupSP.visible = false;
 				break;
 			case "btPlayPopup":
-				string popName = RemovePopup();
+				RemovePopup();
 				break;
 			case "btRestartPopup":
 				RemovePopup();

@@ -140,7 +140,6 @@ public partial class DD_Interface : FiniteStateMachine
 
         int health = interfaceHealth;
         int score = gameManager.Score;
-        float time1 = interfaceTime;
         // Kills beyond the destruction target count as extra cars; killed and totalOpponents come
         // from the last OnInitRace call. For example, 12 kills against a target of 10 gives 2.
         int extraCars = killed - totalOpponents;
