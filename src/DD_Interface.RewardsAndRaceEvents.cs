@@ -140,7 +140,6 @@ public partial class DD_Interface : FiniteStateMachine
 
         int health = interfaceHealth;
         int score = gameManager.Score;
-        float time1 = interfaceTime;
         // Kills beyond the destruction target count as extra cars; killed and totalOpponents come
         // from the last OnInitRace call. For example, 12 kills against a target of 10 gives 2.
         int extraCars = killed - totalOpponents;
@@ -168,7 +167,7 @@ public partial class DD_Interface : FiniteStateMachine
         {
             // Free mode progress is read before it is raised, so the comparison below can tell
             // whether this race moved it forward.
-            int value1 = playerData.WonderingModeLevel();
+            int previousWonderingModeLevel = playerData.WonderingModeLevel();
 
             // A negative free mode level means free mode had not been reached before this race, so
             // the label announces an unlock rather than the plain free mode text.
@@ -179,14 +178,14 @@ public partial class DD_Interface : FiniteStateMachine
 
             // Free mode progress only ever grows. It takes the larger of the stored value and the
             // level just finished, which is read before NextLevel advances it.
-            playerData.SetWonderingModeEnabled(Mathf.Max(playerData.WonderingModeLevel(), playerData.GetCurrentLevel()));
+            playerData.SetWonderingModeLevel(Mathf.Max(playerData.WonderingModeLevel(), playerData.GetCurrentLevel()));
 
             // NextLevel moves the player to the next level. Its result decides whether Space on
             // this screen leads to the final reward page or back to race selection.
             lastReward = playerData.NextLevel();
             // The popup is shown only when free mode progress grew in this race. Replaying an
             // older level leaves it unchanged, so no popup appears.
-            showPopup = value1 < playerData.WonderingModeLevel();
+            showPopup = previousWonderingModeLevel < playerData.WonderingModeLevel();
 
             localizationUtils.AddTranslationText(tfFreeModeUnlockedLabel, freeModeUnlocked ? "{reward_free_mode_unlocked}" : "{reward_free_mode}");
         }
