@@ -393,7 +393,7 @@ public class CameraOrbit : MonoBehaviour
 			// Integrates r' = 0.5 * w * r for one step, then renormalizes so the quaternion stays
 			// unit length.
 			Quaternion q = new Quaternion(w.x, w.y, w.z, 0) * r;
-			float error = (float)deltaTime * 0.5f;
+			float error = deltaTime * 0.5f;
 			r.x += q.x * error;
 			r.y += q.y * error;
 			r.z += q.z * error;

@@ -50,7 +50,7 @@ public class CheatsManager : MonoBehaviour {
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Keypad5)) {
-			GameObject.FindGameObjectWithTag("Interface").GetComponent<DD_Interface>().CreateDynamicFlyer(new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.TimesUp, "{flyer_timesup}", (int)((float)Screen.width * 0.5f) , -40));
+			GameObject.FindGameObjectWithTag("Interface").GetComponent<DD_Interface>().CreateDynamicFlyer(new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.TimesUp, "{flyer_timesup}", (int)(Screen.width * 0.5f) , -40));
 		}
 		
 		if (Input.GetKeyDown("5")) {
