@@ -38,8 +38,7 @@ public class CheatsManager : MonoBehaviour {
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Keypad8)) {
-			DD_Interface _interface = GameObject.FindGameObjectWithTag("Interface").GetComponent<DD_Interface>();
-			_interface.SendMessage("CreateFlyier", new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.Points, "+300", -40, 0));
+			GameObject.FindGameObjectWithTag("Interface").GetComponent<DD_Interface>().SendMessage("CreateFlyier", new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.Points, "+300", -40, 0));
 		}
 		
 
