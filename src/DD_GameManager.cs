@@ -218,7 +218,7 @@ public class DD_GameManager : MonoBehaviour
 		hurryUpPlayed = false;
 		
 		SoundsManager.Instance.SendMessage("StopMusicSource");
-		gameCamera.State = 0;
+		gameCamera.State = (int)GameCamera.States.FollowVehicle;
 		startGameplayTime = -1.0f;
 		gameplayTime = 0;
 		levelEndTimer = -1.0f;
@@ -415,7 +415,7 @@ public class DD_GameManager : MonoBehaviour
 		gameCamera = GameCamera.Instance;
 		Debug.Log("OTR_GameManager NewSession " + gameCamera);
 	
-		gameCamera.State = 0;
+		gameCamera.State = (int)GameCamera.States.FollowVehicle;
 		
 		gameState = GameStates.Show;
 	}

@@ -264,7 +264,7 @@ public class Garage : FiniteStateMachine
 	private void OnInitExit(FSMObject self, float time)
 	{
 		FiniteStateMachine cameraFSM = GameCamera.Instance.GetComponent<FiniteStateMachine>();
-		cameraFSM.State = 2;
+		cameraFSM.State = (int)GameCamera.States.GarageCam;
 	}
 	
 	private void OnChangeVehicleEnter(FSMObject self, float time)
