@@ -826,9 +826,9 @@ public class DD_GameManager : MonoBehaviour
 		gameplayTime += 10.0f;
 		
 		// The flyer x position is 680 px for Russian and 735 px otherwise.
-		int screenWidthPx = Localizations.Instance.currentLanguage.Equals("ru") ? 680 : 735;
+		int posX = Localizations.Instance.currentLanguage.Equals("ru") ? 680 : 735;
 		
-		interfaces.SendMessage("CreateDynamicFlyer", new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.Bonus, "{flyer_time_bonus}", screenWidthPx, (int)(Screen.height * 0.5f)));
+		interfaces.SendMessage("CreateDynamicFlyer", new DD_Interface.FlyiersOptions(DD_Interface.FlyiersOptions.FlyierType.Bonus, "{flyer_time_bonus}", posX, (int)(Screen.height * 0.5f)));
 	}
 	
 	private void OnBonusTurbo() {
