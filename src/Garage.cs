@@ -291,7 +291,7 @@ public class Garage : FiniteStateMachine
 	
 	private void OnChangeVehicleExec(FSMObject self, float time)
 	{
-		float timeTransition = 10;
+		float slideDistance = 10;
 		Vector3 axis = Vector3.forward;
 
 		if (!shiftedOut)
@@ -305,7 +305,7 @@ public class Garage : FiniteStateMachine
 			}
 				
 			// The ease starts at 0 and changes by 10, so the car moves from 0 to +10 along Z.
-			Vector3 pos = -DALTETEC.Math.DALTETECEasing.EaseInQuad(timeRatio, 0, timeTransition, 1) * -1 * axis + Vector3.up * playerRef.rigidbody.position.y;
+			Vector3 pos = -DALTETEC.Math.DALTETECEasing.EaseInQuad(timeRatio, 0, slideDistance, 1) * -1 * axis + Vector3.up * playerRef.rigidbody.position.y;
 			if (isOnChain == false)
 			{
 				playerRef.rigidbody.position = new Vector3(pos.x, vehicleY, pos.z);
@@ -317,7 +317,7 @@ public class Garage : FiniteStateMachine
 			{
 				// The next car is loaded only once the old one is fully out. The chain is then
 				// reset at -10, where the slide-in starts.
-				SetupPlayer(showroomVehicleId ,-timeTransition * axis);
+				SetupPlayer(showroomVehicleId ,-slideDistance * axis);
 				// Resetting here keeps the jump to the new position from counting as wheel roll.
 				prevPos = playerRef.rigidbody.position;
 				if (isOnChain)
@@ -329,7 +329,7 @@ public class Garage : FiniteStateMachine
 				{
 					soundsManager.SendMessage("PlayCarEnter");
 				}
-				StartCoroutine(ResetJoint(-timeTransition * axis)); // prepare show joint 
+				StartCoroutine(ResetJoint(-slideDistance * axis)); // prepare show joint 
 			}
 		}
 		else if (shiftedIn == false)
@@ -342,7 +342,7 @@ public class Garage : FiniteStateMachine
 				timeRatio = 1;
 				shiftedIn = true;
 			}
-			Vector3 pos = DALTETEC.Math.DALTETECEasing.EaseOutQuad(timeRatio, timeTransition, -timeTransition, 1) * -1 * axis + Vector3.up * playerRef.rigidbody.position.y;
+			Vector3 pos = DALTETEC.Math.DALTETECEasing.EaseOutQuad(timeRatio, slideDistance, -slideDistance, 1) * -1 * axis + Vector3.up * playerRef.rigidbody.position.y;
 			if (isOnChain == false)
 			{
 				playerRef.rigidbody.position = new Vector3(pos.x, vehicleY, pos.z);
