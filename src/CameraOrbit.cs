@@ -153,9 +153,9 @@ public class CameraOrbit : MonoBehaviour
 		
 		// Vertical drag drives pitch and is clamped with the x components of the delta limits;
 		// horizontal drag drives yaw with the y components.
-		float deltaBeta = Mathf.Clamp((dragLastPoint.y - dragStartPoint.y) * dragScale.y, dragMinDelta.x, dragMaxDelta.x);
-		float deltaAlpha = Mathf.Clamp((dragLastPoint.x - dragStartPoint.x) * dragScale.x, dragMinDelta.y, dragMaxDelta.y);
-		offset = Quaternion.Euler(dragStartAlphaBeta.x + deltaBeta, dragStartAlphaBeta.y + deltaAlpha, 0) * Vector3.forward;
+		float deltaAlpha = Mathf.Clamp((dragLastPoint.y - dragStartPoint.y) * dragScale.y, dragMinDelta.x, dragMaxDelta.x);
+		float deltaBeta = Mathf.Clamp((dragLastPoint.x - dragStartPoint.x) * dragScale.x, dragMinDelta.y, dragMaxDelta.y);
+		offset = Quaternion.Euler(dragStartAlphaBeta.x + deltaAlpha, dragStartAlphaBeta.y + deltaBeta, 0) * Vector3.forward;
 		
 		// The rotation axis comes from the last step, and the angle divided by deltaTime gives a
 		// rate; a zero deltaTime would divide by zero.
