@@ -234,10 +234,10 @@ public class CameraOrbit : MonoBehaviour
 	
 	protected void AdjustPanning()
 	{
-		// tanHalfFOV scales vertical size and tanHalfFOVy the horizontal one.
+		// tanHalfFOV scales vertical size and tanHalfFOVx the horizontal one.
 		float fovRad = camera.fieldOfView * 0.5f * Mathf.Deg2Rad;
 		float tanHalfFOV = Mathf.Tan(fovRad); 
-		float tanHalfFOVy = camera.aspect * tanHalfFOV;
+		float tanHalfFOVx = camera.aspect * tanHalfFOV;
 		
 		float height = tanHalfFOV * distance;
 		float width = camera.aspect * height;
@@ -245,7 +245,7 @@ public class CameraOrbit : MonoBehaviour
 		float dstHeight = height * camera.pixelWidth / screenArea.width;
 		float dstWidth = width * camera.pixelHeight / screenArea.height;
 		
-		float ra = (dstWidth - width) / tanHalfFOVy;
+		float ra = (dstWidth - width) / tanHalfFOVx;
 		float rb = (dstHeight - height) / tanHalfFOV;
 		
 		// Backs the camera off by the larger of the two distances so both axes fit inside
