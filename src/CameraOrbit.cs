@@ -153,9 +153,9 @@ public class CameraOrbit : MonoBehaviour
 		
 		// Vertical drag drives pitch and is clamped with the x components of the delta limits;
 		// horizontal drag drives yaw with the y components.
-		float deltaBeta = Mathf.Clamp((dragLastPoint.y - dragStartPoint.y) * dragScale.y, dragMinDelta.x, dragMaxDelta.x);
-		float deltaAlpha = Mathf.Clamp((dragLastPoint.x - dragStartPoint.x) * dragScale.x, dragMinDelta.y, dragMaxDelta.y);
-		offset = Quaternion.Euler(dragStartAlphaBeta.x + deltaBeta, dragStartAlphaBeta.y + deltaAlpha, 0) * Vector3.forward;
+		float deltaAlpha = Mathf.Clamp((dragLastPoint.y - dragStartPoint.y) * dragScale.y, dragMinDelta.x, dragMaxDelta.x);
+		float deltaBeta = Mathf.Clamp((dragLastPoint.x - dragStartPoint.x) * dragScale.x, dragMinDelta.y, dragMaxDelta.y);
+		offset = Quaternion.Euler(dragStartAlphaBeta.x + deltaAlpha, dragStartAlphaBeta.y + deltaBeta, 0) * Vector3.forward;
 		
 		// The rotation axis comes from the last step, and the angle divided by deltaTime gives a
 		// rate; a zero deltaTime would divide by zero.
@@ -234,10 +234,10 @@ public class CameraOrbit : MonoBehaviour
 	
 	protected void AdjustPanning()
 	{
-		// tanHalfFOV scales vertical size and tanHalfFOVy the horizontal one.
+		// tanHalfFOV scales vertical size and tanHalfFOVx the horizontal one.
 		float fovRad = camera.fieldOfView * 0.5f * Mathf.Deg2Rad;
 		float tanHalfFOV = Mathf.Tan(fovRad); 
-		float tanHalfFOVy = camera.aspect * tanHalfFOV;
+		float tanHalfFOVx = camera.aspect * tanHalfFOV;
 		
 		float height = tanHalfFOV * distance;
 		float width = camera.aspect * height;
@@ -245,7 +245,7 @@ public class CameraOrbit : MonoBehaviour
 		float dstHeight = height * camera.pixelWidth / screenArea.width;
 		float dstWidth = width * camera.pixelHeight / screenArea.height;
 		
-		float ra = (dstWidth - width) / tanHalfFOVy;
+		float ra = (dstWidth - width) / tanHalfFOVx;
 		float rb = (dstHeight - height) / tanHalfFOV;
 		
 		// Backs the camera off by the larger of the two distances so both axes fit inside
@@ -393,7 +393,7 @@ public class CameraOrbit : MonoBehaviour
 			// Integrates r' = 0.5 * w * r for one step, then renormalizes so the quaternion stays
 			// unit length.
 			Quaternion q = new Quaternion(w.x, w.y, w.z, 0) * r;
-			float error = (float)deltaTime * 0.5f;
+			float error = deltaTime * 0.5f;
 			r.x += q.x * error;
 			r.y += q.y * error;
 			r.z += q.z * error;
