@@ -20,7 +20,7 @@ public class FollowVehicle : MonoBehaviour {
 	 */
 	protected DD_GameManager gameManager;
 	
-	public Vector3 pivotOffset = (Vector3)(new DALTETECVector3(0f, 0f, 1.55f));
+	public Vector3 pivotOffset = new DALTETECVector3(0f, 0f, 1.55f);
 	
 	public VehiclePhysics vehicle;
 	public VehicleTrackData trackData;
@@ -153,8 +153,8 @@ public class FollowVehicle : MonoBehaviour {
 	/// </summary>
 	public void SetupCamInterp(DALTETECVector3 source, DALTETECVector3 target, float time, float timeLength) {
 		if(timeLength < float.Epsilon) {
-			sourceOffset = (Vector3)source;
-			targetOffset = (Vector3)target;
+			sourceOffset = source;
+			targetOffset = target;
 			_camInterpTimer = -1f;
 		} else {
 			_camInterpTimer = time;
@@ -163,8 +163,8 @@ public class FollowVehicle : MonoBehaviour {
 			_camInterpSource = source;
 			_camInterpTarget = target;
 			
-			_camInterpSourceStart = (DALTETECVector3)sourceOffset;
-			_camInterpTargetStart = (DALTETECVector3)targetOffset;
+			_camInterpSourceStart = sourceOffset;
+			_camInterpTargetStart = targetOffset;
 		}
 	}
 	
@@ -172,11 +172,11 @@ public class FollowVehicle : MonoBehaviour {
 		_camInterpTimer = time;
 		_camInterpTimeLength = timeLength;
 		
-		_camInterpSource = (DALTETECVector3)origSourceOffset;
-		_camInterpTarget = (DALTETECVector3)origTargetOffset;
+		_camInterpSource = origSourceOffset;
+		_camInterpTarget = origTargetOffset;
 		
-		_camInterpSourceStart = (DALTETECVector3)sourceOffset;
-		_camInterpTargetStart = (DALTETECVector3)targetOffset;
+		_camInterpSourceStart = sourceOffset;
+		_camInterpTargetStart = targetOffset;
 	}
 	
 	/**
@@ -225,7 +225,7 @@ public class FollowVehicle : MonoBehaviour {
 		// blend back to the original offsets starts from the current view.
 		sourceOffset = vehicle.gameObject.transform.InverseTransformDirection(gameObject.transform.position - vehicle.gameObject.transform.position);
 		
-		SetupCamInterp((DALTETECVector3)origSourceOffset, (DALTETECVector3)origTargetOffset, time, timeLenght);
+		SetupCamInterp(origSourceOffset, origTargetOffset, time, timeLenght);
 		
 		Debug.Log("ReturnToFollowCamWithInterp");
 	}
@@ -276,17 +276,17 @@ public class FollowVehicle : MonoBehaviour {
 			float ratio = (time - _camInterpTimer) / _camInterpTimeLength;
 			if(ratio > 1f) ratio = 1f;
 			
-			sourceOffset = (Vector3)((_camInterpSourceStart + (_camInterpSource - _camInterpSourceStart) * ratio));
-			targetOffset = (Vector3)((_camInterpTargetStart + (_camInterpTarget - _camInterpTargetStart) * ratio));
+			sourceOffset = _camInterpSourceStart + (_camInterpSource - _camInterpSourceStart) * ratio;
+			targetOffset = _camInterpTargetStart + (_camInterpTarget - _camInterpTargetStart) * ratio;
 			
 			
 			// The exact compare works because the ratio was clamped to 1 just above.
 			if(ratio == 1f) _camInterpTimer = -1f;
 		}
 		
-		DALTETECVector3 wp1 = (DALTETECVector3)vehicle.GetWheelPositionPrecomputed(0);
-		DALTETECVector3 wp2 = (DALTETECVector3)vehicle.GetWheelPositionPrecomputed(2);
-		DALTETECVector3 wp3 = (DALTETECVector3)vehicle.GetWheelPositionPrecomputed(3);
+		DALTETECVector3 wp1 = vehicle.GetWheelPositionPrecomputed(0);
+		DALTETECVector3 wp2 = vehicle.GetWheelPositionPrecomputed(2);
+		DALTETECVector3 wp3 = vehicle.GetWheelPositionPrecomputed(3);
 		DALTETECVector3 v1 = (wp1 - wp2);
 		DALTETECVector3 v2 = (wp3 - wp2);
 		v1.Normalize();
@@ -303,7 +303,7 @@ public class FollowVehicle : MonoBehaviour {
 		DALTETECVector3 v5 = DALTETECVector3.Cross(v4, DALTETECVector3.up);
 		v5.Normalize();
 
-		DALTETECVector3 localPivotOffset = (DALTETECVector3)(pivotOffset); // compute the position of the camera in its local space
+		DALTETECVector3 localPivotOffset = pivotOffset; // compute the position of the camera in its local space
 		
 		if(null != trackData && tokenOrientation) {
 			// The last non-zero tangent is kept, so a zero tangent between track tokens does not
@@ -424,8 +424,8 @@ public class FollowVehicle : MonoBehaviour {
 		float offsetDty = (offset - 1f);
 		
 		// targetOffset
-		DALTETECVector3 newTargetOffset = DALTETECVector3.up * (DALTETECVector3.Dot((DALTETECVector3)targetOffset, DALTETECVector3.up) * offsetDty);
-		newTargetOffset.IncrementBy((DALTETECVector3)targetOffset);
+		DALTETECVector3 newTargetOffset = DALTETECVector3.up * (DALTETECVector3.Dot(targetOffset, DALTETECVector3.up) * offsetDty);
+		newTargetOffset.IncrementBy(targetOffset);
 		newTargetOffset = matrix * newTargetOffset;
 		
 		/// antiwall
@@ -444,8 +444,8 @@ public class FollowVehicle : MonoBehaviour {
 		
 		// source offset
 		Vector3 newSourceOffsetLight = new Vector3(sourceOffset.x, sourceOffset.y + antiWall * 1.5f, sourceOffset.z);
-		DALTETECVector3 newSourceOffset = DALTETECVector3.forward * (DALTETECVector3.Dot((DALTETECVector3)newSourceOffsetLight, DALTETECVector3.forward) * offsetDty);
-		newSourceOffset.IncrementBy((DALTETECVector3)newSourceOffsetLight);
+		DALTETECVector3 newSourceOffset = DALTETECVector3.forward * (DALTETECVector3.Dot(newSourceOffsetLight, DALTETECVector3.forward) * offsetDty);
+		newSourceOffset.IncrementBy(newSourceOffsetLight);
 		newSourceOffset.x += latOffset;
 		
 		// compute quaternion and compute the final position
@@ -499,8 +499,8 @@ public class FollowVehicle : MonoBehaviour {
 			noise = DALTETECVector3.Lerp(noise, new DALTETECVector3(), DALTETECMath.Min(dt * 5f, 1f));
 		}
 		
-		transform.position = (Vector3)newPos;
-		transform.LookAt((Vector3)(newTargetOffset + noise), (Vector3)(orientation * DALTETECVector3.up));
+		transform.position = newPos;
+		transform.LookAt(newTargetOffset + noise, orientation * DALTETECVector3.up);
 
 		VehiclePhysics playerVehicule = vehicle.GetComponent<VehiclePhysics>();
 
@@ -536,7 +536,7 @@ public class FollowVehicle : MonoBehaviour {
 				
 				Quaternion originalRotation = transform.rotation; 
 				
-				transform.LookAt(crashObject.transform.position, (Vector3)DALTETECVector3.up);
+				transform.LookAt(crashObject.transform.position, DALTETECVector3.up);
 				
 				originalRotation = Quaternion.Slerp(originalRotation, transform.rotation, ratio * 0.9f * angleWeight); 
 				
@@ -644,8 +644,8 @@ public class FollowVehicle : MonoBehaviour {
 		targetOffset = (new Vector3(0f, 1.45f, 0.5f) + new Vector3(0f, 0f, 1f));
 
 		SetupCamInterp(
-			(DALTETECVector3)(new Vector3(0f, 1.5f, -5.85f) + new Vector3(0f, 0.5f, -0.5f)),
-			(DALTETECVector3)(new Vector3(0f, 1.45f, 0.5f) + new Vector3(0f, 0f, 0.5f)),
+			new Vector3(0f, 1.5f, -5.85f) + new Vector3(0f, 0.5f, -0.5f),
+			new Vector3(0f, 1.45f, 0.5f) + new Vector3(0f, 0f, 0.5f),
 			TimeManager.Instance.MasterSource.TotalTime,
 			4f
 		);
@@ -654,8 +654,8 @@ public class FollowVehicle : MonoBehaviour {
 
 	public void OnReady() {
 		SetupCamInterp(
-			(DALTETECVector3)(new Vector3(0f, 1.5f, -5.85f) + new Vector3(0f, 0.25f, -0.25f)),
-			(DALTETECVector3)(new Vector3(0f, 1.45f, 0.5f) + new Vector3(0f, 0f, 0.25f)),
+			new Vector3(0f, 1.5f, -5.85f) + new Vector3(0f, 0.25f, -0.25f),
+			new Vector3(0f, 1.45f, 0.5f) + new Vector3(0f, 0f, 0.25f),
 			TimeManager.Instance.MasterSource.TotalTime,
 			1f
 		);
@@ -667,8 +667,8 @@ public class FollowVehicle : MonoBehaviour {
 		
 		if(gameManager.GameOverType == DD_GameManager.GameOverTypes.Finished || gameManager.GameOverType == DD_GameManager.GameOverTypes.Timeout) {
 			SetupCamInterp(
-				(DALTETECVector3)(new Vector3(-4.5f,  4.5f, -0.05f)),
-				(DALTETECVector3)(new Vector3( 0.0f, 0.25f,  0.05f)),
+				new Vector3(-4.5f,  4.5f, -0.05f),
+				new Vector3( 0.0f, 0.25f,  0.05f),
 				TimeManager.Instance.MasterSource.TotalTime,
 				3f
 			);
@@ -676,8 +676,8 @@ public class FollowVehicle : MonoBehaviour {
 			// Any game-over other than Finished or Timeout uses a source below the car (y = -4.5)
 			// and a faster blend.
 			SetupCamInterp(
-				(DALTETECVector3)(new Vector3(-4.5f, -4.5f, -0.05f)),
-				(DALTETECVector3)(new Vector3( 0.0f,  0.25f, 0.05f)),
+				new Vector3(-4.5f, -4.5f, -0.05f),
+				new Vector3( 0.0f,  0.25f, 0.05f),
 				TimeManager.Instance.MasterSource.TotalTime,
 				2f
 			);
@@ -689,7 +689,7 @@ public class FollowVehicle : MonoBehaviour {
 		
 		SetPitchValueTo(0.38f);
 		
-		SetupCamInterp((DALTETECVector3)origSourceOffset, (DALTETECVector3)origTargetOffset, TimeManager.Instance.MasterSource.TotalTime, 2f);
+		SetupCamInterp(origSourceOffset, origTargetOffset, TimeManager.Instance.MasterSource.TotalTime, 2f);
 	}
 	
 	/**
