@@ -161,8 +161,8 @@ public class GameCamera : FiniteStateMachine {
 		FollowVehicle follow = gameObject.GetComponent<FollowVehicle>();
 		
 		follow.SetupCamInterp(
-			(DALTETECVector3)camSetupList[currentCam].sourceOffset,
-			(DALTETECVector3)camSetupList[currentCam].targetOffset,
+			camSetupList[currentCam].sourceOffset,
+			camSetupList[currentCam].targetOffset,
 			time, 0f
 		);
 		
@@ -181,8 +181,8 @@ public class GameCamera : FiniteStateMachine {
 		FollowVehicle follow = gameObject.GetComponent<FollowVehicle>();
 		
 		follow.SetupCamInterp(
-			(DALTETECVector3)backCamSetup.sourceOffset,
-			(DALTETECVector3)backCamSetup.targetOffset,
+			backCamSetup.sourceOffset,
+			backCamSetup.targetOffset,
 			time, 0f
 		);
 		
