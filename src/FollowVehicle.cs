@@ -608,7 +608,7 @@ public class FollowVehicle : MonoBehaviour {
 			return;
 		}
 		
-		if(GameCamera.Instance.State != 0) {
+		if(GameCamera.Instance.State != (int)GameCamera.States.FollowVehicle) {
 			return;
 		}
 		
