@@ -77,11 +77,11 @@ public class RallentyManager : MonoBehaviour
 	{		
 		// This is a linear ramp. For example, going from 1 to 0.2 over 2 s gives 0.6 after 1 s,
 		// and fixedDeltaTime becomes 0.6 times the base step.
-		float timeScale = (time - startRallentyTimer) / rallentyIntT;
-		if (timeScale > 1.0f)
+		float progress = (time - startRallentyTimer) / rallentyIntT;
+		if (progress > 1.0f)
 		{
 			// if deceleration is over, set the final value
-			timeScale = 1.0f;
+			progress = 1.0f;
 			
 			startRallentyTimer = -1;
 			TimeManager.Instance.MasterSource.TimeMultiplier = rallentyTo;
@@ -92,7 +92,7 @@ public class RallentyManager : MonoBehaviour
 		else
 		{
 			// if rallenty not over, interpolate the values
-			float value = rallentyStart + (rallentyTo - rallentyStart) * timeScale;
+			float value = rallentyStart + (rallentyTo - rallentyStart) * progress;
 			TimeManager.Instance.MasterSource.TimeMultiplier = value;
 			Time.fixedDeltaTime = rallentyFixedDeltaTime * value;
 		}
