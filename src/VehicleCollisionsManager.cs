@@ -65,9 +65,9 @@ public class VehicleCollisionsManager : MonoBehaviour
             // Either object may have been destroyed since the contact was recorded.
             bool goExists = go != null;
             bool hasCollider = collision.collider != null;
-            bool grrrr = goExists && hasCollider;
+            bool goAndColliderExist = goExists && hasCollider;
 
-            if (grrrr)
+            if (goAndColliderExist)
             {
                 VehicleCollisionHandler currentVCH = go.GetComponent<VehicleCollisionHandler>();
                 VehicleCollisionHandler otherVCH = collision.gameObject.GetComponent<VehicleCollisionHandler>();
