@@ -138,19 +138,19 @@ public class OpponentManager : MonoBehaviour
 		// Starts at -1 so the first marker always wins. It then keeps the marker with the largest
 		// squared distance, so the farthest point is chosen. With no markers the result is
 		// Vector3.zero.
-		int minIdx = -1;
-		float minD = -1.0f;
+		int maxIdx = -1;
+		float maxD = -1.0f;
 		for (int i = 0; i < runAwayPositions.Length; i++) 
 		{
 			float d = (runAwayPositions[i] - p).sqrMagnitude;
-			if (d > minD) 
+			if (d > maxD) 
 			{
-				minD = d;
-				minIdx = i;
+				maxD = d;
+				maxIdx = i;
 			}
 		}
-		if (minIdx < 0) return new Vector3();
-		return runAwayPositions[minIdx];
+		if (maxIdx < 0) return new Vector3();
+		return runAwayPositions[maxIdx];
 	}
 	
 	/// <summary>
@@ -173,21 +173,21 @@ public class OpponentManager : MonoBehaviour
 	{
 		if (attackingPlayerList.Count >= maxPlayerAttackCount) 
 		{
-			int minIdx = -1;
-			float minD = 0.0f;
+			int maxIdx = -1;
+			float maxD = 0.0f;
 			float d = 0;
 			for (int i = 0; i < attackingPlayerList.Count; i++) 
 			{
 				d = (playerRef.transform.position - attackingPlayerList[i].GetComponentInChildren<Rigidbody>().transform.position).magnitude;
-				if (minD < d) 
+				if (maxD < d) 
 				{
-					minD = d;
-					minIdx = i;
+					maxD = d;
+					maxIdx = i;
 				}
 			}
-			if (minIdx >= 0) 
+			if (maxIdx >= 0) 
 			{
-				attackingPlayerList[minIdx].BroadcastMessage("StopAttackingPlayer", SendMessageOptions.DontRequireReceiver);	
+				attackingPlayerList[maxIdx].BroadcastMessage("StopAttackingPlayer", SendMessageOptions.DontRequireReceiver);	
 			}
 		}
 		attackingPlayerList.Add(carGo);
