@@ -229,7 +229,7 @@ public class OpponentManager : MonoBehaviour
 			rot = carStartPosOnRamp.transform.rotation;
 		}
 		
-		int start = opponentIdxList[idx % opponentIdxList.Count];
+		int gfxIdx = opponentIdxList[idx % opponentIdxList.Count];
 		GameObject car = Instantiate(source, pos, rot) as GameObject;
 		
 		car.tag = "Opponent";
@@ -259,7 +259,7 @@ public class OpponentManager : MonoBehaviour
 		DestroyImmediate(shakeOnTrap);
 		
 		//gfx init
-		car.GetComponent<VehicleGfxSetup>().SetupVehicleGfx(start); //init gfx vehicle
+		car.GetComponent<VehicleGfxSetup>().SetupVehicleGfx(gfxIdx); //init gfx vehicle
 		
 		//back up opponents are weaker
 		Health health = car.GetComponentInChildren<Health>();
