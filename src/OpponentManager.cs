@@ -273,8 +273,7 @@ public class OpponentManager : MonoBehaviour
 		//name them
 		spawnCount++;
 		// spawnCount increments before naming, so names start at "opponent_1".
-		string tmp = "opponent_" + spawnCount;
-		car.name = tmp;
+		car.name = "opponent_" + spawnCount;
 		
 		car.transform.parent = LevelRoot.Instance.Root;
 		
