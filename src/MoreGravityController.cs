@@ -21,18 +21,18 @@ public class MoreGravityController : MonoBehaviour
 		if(!isActive)
 			return;
 
-		bool ns = false;
+		bool anyWheelOnGround = false;
 
 		for(int i=0; i<4; i++)
 		{
 			if(vehiclePhysics.wheelOnGround (i))
 			{
-				ns = true;
+				anyWheelOnGround = true;
 				break;
 			}
 		}
 
-		if(!ns)
+		if(!anyWheelOnGround)
 		{
 			// Force is scaled by frame time, so the push per frame varies with frame length.
 			rigidbody.AddForce (-Vector3.up * 55000.0f * TimeManager.Instance.MasterSource.DeltaTime, ForceMode.Force);
