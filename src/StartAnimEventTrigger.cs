@@ -23,10 +23,10 @@ public class StartAnimEventTrigger : MonoBehaviour
 	}	
     void OnTriggerEnter(Collider other)
 	{
-		VehiclePhysics collider  = other.gameObject.GetComponent<VehiclePhysics>();
+		VehiclePhysics vehiclePhysics  = other.gameObject.GetComponent<VehiclePhysics>();
 		
 		//if there's a player...
-		if( collider != null )
+		if( vehiclePhysics != null )
 		{
 			// Every entering vehicle replays the animations and sound; nothing limits this to the
 			// first car.
