@@ -58,8 +58,8 @@ public class DoorDamagedController : MonoBehaviour
 		float velforw = Vector3.Dot(rb.velocity,rb.transform.forward);
 		// Per-frame change of forward speed, clamped to ±1, so braking or accelerating kicks the
 		// door.
-		float rotDelta = velforw - prevVel;
-		float rotF = Mathf.Clamp(-rotDelta,-1,1);
+		float velforwDelta = velforw - prevVel;
+		float rotF = Mathf.Clamp(-velforwDelta,-1,1);
 		
 		// Compute brake impulse
 		float velC = Mathf.Clamp(velforw * 0.15f,-1,1);
