@@ -104,7 +104,7 @@ public class DD_WheelGraphics : MonoBehaviour {
 		polylineGo.transform.parent = LevelRoot.Instance.Root;
 		MeshFilter meshFilter = polylineGo.AddComponent<MeshFilter>();
 		meshFilter.sharedMesh = polyline.Mesh;
-		MeshRenderer meshRenderer = (MeshRenderer)polylineGo.AddComponent<MeshRenderer>();
+		MeshRenderer meshRenderer = polylineGo.AddComponent<MeshRenderer>();
 		meshRenderer.sharedMaterial = polylineMaterial;
 		
 		// Particle systems creation.
@@ -117,8 +117,7 @@ public class DD_WheelGraphics : MonoBehaviour {
 				particles[i] = null;
 			} else {
 				particles[i] = (GameObject)Instantiate(particleSystems[index]);
-				Transform t = particles[i].transform;
-				t.parent = transform;
+				particles[i].transform.parent = transform;
 			}
 		}
 	}
@@ -177,9 +176,7 @@ public class DD_WheelGraphics : MonoBehaviour {
 		DALTETECVector3 wheelPos = transform.position;
 		DALTETECVector3 velFwd = vehiclePhysics.GetComponent<Rigidbody>().GetPointVelocity(wheelPos);
 		
-		DALTETECVector3 pos;
-		pos = contactData.Position;
-		ptTemplate.point = pos + DALTETECVector3.up*polylineHeightOffset;
+		ptTemplate.point = contactData.Position + DALTETECVector3.up*polylineHeightOffset;
 		ptTemplate.tangent = velFwd;
 		ptTemplate.width = polylineWidth;
 		ptTemplate.isFirst = false;
