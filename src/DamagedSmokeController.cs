@@ -22,7 +22,7 @@ public class DamagedSmokeController : MonoBehaviour
 		smokeActive = false;
 		
 		// Instantiate smoke
-		smokeParticleGo = (GameObject)Instantiate(damagedSmokeSource) as GameObject;
+		smokeParticleGo = (GameObject)Instantiate(damagedSmokeSource);
 		// The position is set from the offset before parenting; the rotation is a world rotation
 		// about X only, set after parenting.
 		smokeParticleGo.transform.position = this.gameObject.transform.TransformPoint(offsetPos);
