@@ -23,8 +23,7 @@ public class TurboParticlesController : MonoBehaviour
 		nitroGo.transform.localPosition = new Vector3();
 		nitroGo.transform.localRotation = Quaternion.identity;
 
-		ParticleSystem[] tmpSystems = nitroGo.GetComponentsInChildren <ParticleSystem>();
-		foreach(ParticleSystem particleSyst in tmpSystems)
+		foreach(ParticleSystem particleSyst in nitroGo.GetComponentsInChildren <ParticleSystem>())
 		{
 			particleSystemList.Add (particleSyst);
 			// Authored rates are saved in the same order as the systems, so index i pairs them.
