@@ -36,8 +36,7 @@ public class VehicleInputSignaler : MonoBehaviour {
 		if(!initialized) {
 			vehiclePhysics = GetComponentInChildren<VehiclePhysics>();
 			if(vehiclePhysics != null) {
-				GameObject root = vehiclePhysics.gameObject;
-				engine = root.GetComponent<VehiclePhysics>().Engine;
+				engine = vehiclePhysics.gameObject.GetComponent<VehiclePhysics>().Engine;
 				if(engine != null) {
 					initialized = true;
 				}
