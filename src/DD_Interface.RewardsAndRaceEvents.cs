@@ -360,15 +360,15 @@ public partial class DD_Interface : FiniteStateMachine
         // the stored total.
         int highScore = gameManager.Score;
         gameManager.Score = playerData.GetTotalScore();
-        // cheatTimer holds the time the screen opened. The buttons stay hidden until two seconds
-        // have passed, then it goes back to -1 so they are shown once.
-        cheatTimer = -1f;
+        // showButtonsTimer holds the time the screen opened. The buttons stay hidden until two
+        // seconds have passed, then it goes back to -1 so they are shown once.
+        showButtonsTimer = -1f;
         btTryAgain.visible = false;
         btMenu.visible = false;
         GameObject.FindGameObjectWithTag("GameManagers").SendMessage("SaveHighscore", highScore);
                 
 
-        cheatTimer = TimeManager.Instance.MasterSource.TotalTime;
+        showButtonsTimer = TimeManager.Instance.MasterSource.TotalTime;
     }
 
     private void OnNegRewardExec(FiniteStateMachine.FSMObject self, float time)
@@ -403,10 +403,10 @@ public partial class DD_Interface : FiniteStateMachine
         }
 
         // Both checks compare against the same start time. Whichever passes first resets
-        // cheatTimer, so the buttons are shown only once.
-        if (cheatTimer > 0f && TimeManager.Instance.MasterSource.TotalTime - cheatTimer >= 2f)
+        // showButtonsTimer, so the buttons are shown only once.
+        if (showButtonsTimer > 0f && TimeManager.Instance.MasterSource.TotalTime - showButtonsTimer >= 2f)
         {
-            cheatTimer = -1f;
+            showButtonsTimer = -1f;
             btTryAgain.visible = true;
             btMenu.visible = true;
         }
@@ -417,9 +417,9 @@ public partial class DD_Interface : FiniteStateMachine
             State = ChooseRace;
             
         }
-        if (cheatTimer > 0f && TimeManager.Instance.MasterSource.TotalTime - cheatTimer > 2f)
+        if (showButtonsTimer > 0f && TimeManager.Instance.MasterSource.TotalTime - showButtonsTimer > 2f)
         {
-            cheatTimer = -1f;
+            showButtonsTimer = -1f;
             btTryAgain.visible = true;
             btMenu.visible = true;
         }
@@ -473,7 +473,7 @@ public partial class DD_Interface : FiniteStateMachine
 
         GameObject.FindGameObjectWithTag("GameManagers").SendMessage("SaveHighscore", highScore);
 
-        cheatTimer = TimeManager.Instance.MasterSource.TotalTime;
+        showButtonsTimer = TimeManager.Instance.MasterSource.TotalTime;
     }
 
     private void OnFinalRewardExec(FiniteStateMachine.FSMObject self, float time)
@@ -503,9 +503,9 @@ public partial class DD_Interface : FiniteStateMachine
 
             State = StartPage;
         }
-        if (cheatTimer > 0f && TimeManager.Instance.MasterSource.TotalTime - cheatTimer > 2f)
+        if (showButtonsTimer > 0f && TimeManager.Instance.MasterSource.TotalTime - showButtonsTimer > 2f)
         {
-            cheatTimer = -1f;
+            showButtonsTimer = -1f;
             btPlayAgain.visible = true;
             btMenu.visible = true;
         }

@@ -86,8 +86,8 @@ public partial class DD_Interface : FiniteStateMachine
 		/*Returns true if it's the last one*/
 		public bool NextLevel()
 		{
-			// Pre-increments, so the saved level moves even on the last call. With LevelsCount 5,
-			// going from 4 to 5 returns true and leaves currentLevel at 5, one past the last
+			// Pre-increments, so the saved level moves even on the last call. With LevelsCount 7,
+			// going from 6 to 7 returns true and leaves currentLevel at 7, one past the last
 			// index.
 			if(LevelsCount == ++currentLevel)
 			{

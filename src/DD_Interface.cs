@@ -271,7 +271,7 @@ public partial class DD_Interface : FiniteStateMachine
     protected float popupTutorialInterval = 5.0f;
     protected float _kmh;
     protected int _kmhInt;
-    protected float cheatTimer = -1.0f;
+    protected float showButtonsTimer = -1.0f;
     protected MovieClip mcIntroMask;
     protected bool introMaskStopped;
     private int scoreToAdd;
