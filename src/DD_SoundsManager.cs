@@ -543,7 +543,7 @@ public class DD_SoundsManager : MonoBehaviour {
     void Start() {
 		nextTimeToPlay = 5;
 		// An object tagged GameManagers is needed, and it must also carry DD_OffgameSoundsManager.
-		gameManager = GameObject.FindGameObjectWithTag("GameManagers").GetComponent<DD_GameManager>() as DD_GameManager;
+		gameManager = GameObject.FindGameObjectWithTag("GameManagers").GetComponent<DD_GameManager>();
         offgameSounds = gameManager.gameObject.GetComponent<DD_OffgameSoundsManager>();
     }
 	

@@ -59,7 +59,7 @@ public class DD_VehicleAi : FiniteStateMachine
 
 		if(!foundTarget) {
 			opponents = OpponentManager.Instance.OpponentList;
-			if(opponents.Count > 0.0f) {
+			if(opponents.Count > 0) {
 				int i = Random.Range(0, opponents.Count);
 				GameObject target = opponents[i];
 				// If the random pick is this car's own root, take the next entry instead, wrapping

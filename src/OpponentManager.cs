@@ -365,7 +365,7 @@ public class OpponentManager : MonoBehaviour
 		}
 
 		//destroy broken cars before 
-		if (maxVehiclesInWorld >= 0.0f) 
+		if (maxVehiclesInWorld >= 0) 
 		{
 			if (t - removeDeadOpponentTimer > 0.5f) 
 			{
