@@ -393,11 +393,11 @@ public class CameraOrbit : MonoBehaviour
 			// Integrates r' = 0.5 * w * r for one step, then renormalizes so the quaternion stays
 			// unit length.
 			Quaternion q = new Quaternion(w.x, w.y, w.z, 0) * r;
-			float error = deltaTime * 0.5f;
-			r.x += q.x * error;
-			r.y += q.y * error;
-			r.z += q.z * error;
-			r.w += q.w * error;
+			float halfStep = deltaTime * 0.5f;
+			r.x += q.x * halfStep;
+			r.y += q.y * halfStep;
+			r.z += q.z * halfStep;
+			r.w += q.w * halfStep;
 			float mag = r.x * r.x + r.y * r.y + r.z * r.z + r.w * r.w;
 			if (mag > float.Epsilon)
 			{
