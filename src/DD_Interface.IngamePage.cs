@@ -422,7 +422,6 @@ public partial class DD_Interface : FiniteStateMachine
 			RemovePopup();
 		}
 		
-		float myTime = TimeManager.Instance.MasterSource.TotalTime;
 			
 		//============ TURBO BOOST
 		int turboValueNow = 1; //la prima tacca si accende automaticamente

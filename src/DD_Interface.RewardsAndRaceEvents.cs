@@ -337,7 +337,6 @@ public partial class DD_Interface : FiniteStateMachine
         MovieClipOverlayCameraBehaviour.overlayCameraName = "UICamera";
         stage = MovieClipOverlayCameraBehaviour.instance.stage;
 
-        int currentLevel = inWonderingMode ? selectedLevelInWonderingMode : playerData.GetCurrentLevel();
         Debug.Log("ON NEGATIVE REWARD ENTER");
         offgameSoundsManager.SendMessage("PlayMusic");
         InitOffgame("negreward");
